@@ -1,0 +1,183 @@
+// The example's host: boots a scene on the stand-in engine, runs frames, feeds input and dumps what the game shows.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    public static class Host
+    {
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        static bool registered;
+        static readonly List<Action> afterFrame = new List<Action>();
+
+        /// <summary>Frames run since the last Boot (Boot's own frame included).</summary>
+        public static int Frames { get; private set; }
+
+        /// <summary>Starts afresh: clears the engine and the game's static state, seeds Random, loads the scene, runs one frame.</summary>
+        public static void Boot(string scene, int seed = 1)
+        {
+            RegisterAll();
+            Engine.Reset();
+            ResetGameStatics();
+            afterFrame.Clear();
+            Frames = 0;
+            UnityEngine.Random.InitState(seed);
+            SceneManager.LoadScene(scene);
+            Run(1);
+        }
+
+        public static void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Engine.RunFrame();
+                Frames++;
+                var due = afterFrame.ToArray();
+                afterFrame.Clear();
+                foreach (var a in due) a();
+            }
+        }
+
+        public static void Press(KeyCode key) => Input.SetKey(key, true);
+        public static void Release(KeyCode key) => Input.SetKey(key, false);
+
+        /// <summary>Mouse button 0 goes down for the next frame and up for the one after.</summary>
+        public static void Click()
+        {
+            Input.SetMouseButton(0, true);
+            afterFrame.Add(() => Input.SetMouseButton(0, false));
+        }
+
+        /// <summary>A controller button held for the next frame only.</summary>
+        public static void Pad(InControl.InputControlType control)
+        {
+            InControl.InputManager.SetPadButton(control, true);
+            afterFrame.Add(() => InControl.InputManager.SetPadButton(control, false));
+        }
+
+        /// <summary>Names of the registered scenes (read from the engine's registry, else from Build.Scene).</summary>
+        public static IEnumerable<string> KnownScenes()
+        {
+            RegisterAll();
+            var fromEngine = typeof(Engine).GetFields(All).Select(f => f.GetValue(null)).OfType<IDictionary>()
+                .SelectMany(d => d.Keys.OfType<string>()).Where(Engine.HasScene);
+            return fromEngine.Concat(Scenes.Build.SceneNames).Distinct().OrderBy(n => n, StringComparer.Ordinal);
+        }
+
+        /// <summary>Calls once every `public static void Register()` of the classes in namespace Example.Scenes.</summary>
+        static void RegisterAll()
+        {
+            if (registered) return;
+            registered = true;
+            var groups = typeof(Host).Assembly.GetTypes().Where(t => t.Namespace == "Example.Scenes").OrderBy(t => t.Name, StringComparer.Ordinal);
+            foreach (var t in groups)
+                t.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, Type.EmptyTypes)?.Invoke(null, null);
+        }
+
+        /// <summary>
+        /// Puts every mutable static field of the game's types (StateDispatcher's above all) back to its default,
+        /// then reruns the type's static initializer, so nothing leaks from one run into the next.
+        /// </summary>
+        static void ResetGameStatics()
+        {
+            foreach (var t in typeof(PlayerController).Assembly.GetTypes())
+            {
+                if (t.IsGenericTypeDefinition || t.IsDefined(typeof(CompilerGeneratedAttribute), false)) continue;
+                var fields = t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly)
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+                if (fields.Length == 0) continue;
+                foreach (var f in fields)
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                t.TypeInitializer?.Invoke(null, null);
+            }
+        }
+
+        /// <summary>What the game shows: scene, frame, visible texts, the player, the bodies and the music.</summary>
+        public static string Dump()
+        {
+            var sb = new StringBuilder();
+            sb.Append("== scene ").Append((Try(() => SceneManager.GetActiveScene().name) is string n && n.Length > 0 ? n : "(none)")).Append(", frame ").Append(Engine.frameCount).Append('\n');
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+                         .OrderBy(t => t.gameObject.name, StringComparer.Ordinal))
+                sb.Append("text ").Append(t.gameObject.name).Append(": ").Append(t.text.Replace("\n", "\\n")).Append('\n');
+
+            var pc = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            if (pc != null)
+            {
+                sb.Append("player ").Append(Pos(pc.transform.position));
+                var attrs = Try(() => pc.attributeProvider);
+                if (attrs != null)
+                {
+                    Part(sb, "hp", () => F(attrs.hp));
+                    Part(sb, "lives", () => F(attrs.GetRuntimeValue(AttributeProvider.LIVES)));
+                    Part(sb, "cash", () => F(attrs.GetRuntimeValue(AttributeProvider.CASH)));
+                }
+                Part(sb, "state", () => Get(Get(pc, "playerStateMachine"), "currentState")?.GetType().Name);
+                Part(sb, "clip", () => pc.tkSpriteAnimator.CurrentClip?.name);
+                sb.Append('\n');
+            }
+
+            foreach (var b in UnityEngine.Object.FindObjectsOfType<ArcadeBody>().Where(b => b.gameObject.activeInHierarchy))
+                sb.Append("body ").Append(b.gameObject.name).Append(' ').Append(Pos(b.transform.position)).Append(" life ").Append(F(b.life)).Append('\n');
+
+            var music = Music(Try<object>(() => StateDispatcher.audioManager));
+            if (music != null) sb.Append("music ").Append(music).Append('\n');
+            return sb.ToString();
+        }
+
+        /// <summary>The clip the AudioManager plays: a member named current/playing (else music/song/source) holding a clip, a playing AudioSource's clip, or a name.</summary>
+        static string Music(object audio)
+        {
+            if (audio == null || audio is UnityEngine.Object uo && uo == null) return null;
+            var members = audio.GetType().GetFields(All).Where(f => !f.IsStatic).Select(f => (f.Name, f.FieldType))
+                .Concat(audio.GetType().GetProperties(All).Where(p => p.GetIndexParameters().Length == 0).Select(p => (p.Name, p.PropertyType))).ToList();
+            foreach (var pattern in new[] { "current|playing", "music|song|source" })
+                foreach (var (name, _) in members.Where(m => Regex.IsMatch(m.Name, pattern, RegexOptions.IgnoreCase)))
+                {
+                    var v = Get(audio, name);
+                    if (Get(v, "isPlaying") is false) continue;
+                    if (v != null && !(v is string) && !(v is AudioClip)) v = Get(v, "clip");
+                    if (v is AudioClip c && c != null && !string.IsNullOrEmpty(c.name)) return c.name;
+                    if (v is string s && s.Length > 0) return s;
+                }
+            return null;
+        }
+
+        static void Part(StringBuilder sb, string label, Func<string> value)
+        {
+            var v = Try(value);
+            if (!string.IsNullOrEmpty(v)) sb.Append(' ').Append(label).Append(' ').Append(v);
+        }
+
+        static T Try<T>(Func<T> f) where T : class
+        {
+            try { var v = f(); return v is UnityEngine.Object o && o == null ? null : v; }
+            catch (Exception) { return null; }
+        }
+
+        /// <summary>Reads the named field or property (any visibility, base types too); null when none or on error.</summary>
+        static object Get(object o, string name)
+        {
+            for (var t = o?.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, All | BindingFlags.DeclaredOnly);
+                var p = f == null ? t.GetProperty(name, All | BindingFlags.DeclaredOnly) : null;
+                if (f == null && p == null) continue;
+                try { return f != null ? f.GetValue(o) : p.GetValue(o); } catch (Exception) { return null; }
+            }
+            return null;
+        }
+
+        static string F(float v) => v.ToString("0.##", CultureInfo.InvariantCulture);
+        static string Pos(Vector3 p) => "(" + F(p.x) + ", " + F(p.y) + ")";
+    }
+}

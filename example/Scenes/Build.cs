@@ -1,0 +1,41 @@
+// Small helpers for the scene setups and prefabs in example/Scenes (what the Unity editor's hierarchy and inspector would hold).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Example.Scenes
+{
+    public static class Build
+    {
+        /// <summary>Scenes registered through Scene(), for the host's list of known scenes.</summary>
+        public static readonly List<string> SceneNames = new List<string>();
+
+        /// <summary>Registers a scene setup with the engine (and remembers its name).</summary>
+        public static void Scene(string name, Action setup)
+        {
+            SceneNames.Add(name);
+            Engine.RegisterScene(name, setup);
+        }
+
+        /// <summary>A new GameObject at a position, under an optional parent.</summary>
+        public static GameObject Obj(string name, Vector3 position = default, Transform parent = null)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent);
+            go.transform.position = position;
+            return go;
+        }
+
+        /// <summary>A new GameObject with component T, which `set` wires as the inspector would.</summary>
+        public static T Add<T>(string name, Vector3 position = default, Transform parent = null, Action<T> set = null) where T : Component
+        {
+            var c = Obj(name, position, parent).AddComponent<T>();
+            set?.Invoke(c);
+            return c;
+        }
+
+        /// <summary>A text mesh showing `text`.</summary>
+        public static tk2dTextMesh Text(string name, string text, Vector3 position = default, Transform parent = null)
+            => Add<tk2dTextMesh>(name, position, parent, t => t.text = text);
+    }
+}

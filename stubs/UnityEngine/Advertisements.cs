@@ -1,0 +1,9 @@
+// Stands in for the legacy Unity Ads API: no ad is ever ready, and Show does nothing.
+namespace UnityEngine.Advertisements
+{
+    public static class Advertisement
+    {
+        public static bool IsReady() => false;
+        public static void Show() { }
+    }
+}
