@@ -97,7 +97,13 @@ namespace Example
                 if (fields.Length == 0) continue;
                 foreach (var f in fields)
                     f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                t.TypeInitializer?.Invoke(null, null);
+                // ConstructorInfo.Invoke does not rerun a type initializer that has run; an IL call does.
+                if (t.TypeInitializer == null) continue;
+                var rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+                var il = rerun.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                ((Action)rerun.CreateDelegate(typeof(Action)))();
             }
         }
 

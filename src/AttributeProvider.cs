@@ -75,9 +75,7 @@ public class AttributeProvider
             
             attributes[CASH].runtTimeValue += Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999 ));
         }
-        // The getter returns a fixed figure, not the stored CASH value. Read the runtime value
-        // through GetRuntimeValue(CASH) instead.
-        get { return 9363636f; }
+        get { return attributes[CASH].runtTimeValue; }
     }
 
     public float SkillPoints

@@ -81,15 +81,16 @@ public class GameLoop : MonoBehaviour {
 			playerController.HandleObjectCollision();
 		}
 
-		// LogicalUpdate adds gravity and runs the body's script; the loop then resolves the tiles
-		// and moves the body by its velocity.
+		// LogicalUpdate adds gravity and runs the body's script; the loop then moves the body by its
+		// velocity and resolves the tiles, so the contacts the next step reads are those after the move
+		// (a hop or a leap off the floor is not grounded again at once).
 		foreach (ArcadeBody body in AllBodies()) {
 			if (body == null || !body.gameObject.activeInHierarchy) {
 				continue;
 			}
 			body.LogicalUpdate();
-			HandleTilemapCollisionWith(body);
 			body.MoveStep(body.useNormalTimeStep ? timeStep : scaledTimeStep);
+			HandleTilemapCollisionWith(body);
 		}
 	}
 

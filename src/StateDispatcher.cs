@@ -66,9 +66,12 @@ public static class StateDispatcher {
 	}
 
 	/// <summary>
-	/// Soft resets: levels, powers, items and scores of the run go; skill points stay.
+	/// Soft resets: levels, powers, items, scores and the high-score tallies of the run go; skill
+	/// points stay.
 	/// </summary>
 	public static void ResetSystems() {
+		HighScoreManager oldManager = Object.FindObjectOfType<HighScoreManager>();
+		if (oldManager != null) { Object.Destroy(oldManager.gameObject); }
 		playerUpgradeProvider.SoftReset();
 		usableItemProvider.SoftReset();
 		resultsProvider.SoftReset();

@@ -1,0 +1,94 @@
+// Loot, items and the vending machine: the merchant prefab of every area and the room Room_Items that runs these jobs.
+using UnityEngine;
+
+namespace Example.Scenes
+{
+    /// <summary>
+    /// Room_Items, left to right: the player (column 3), a crate, the merchant, an item pickup (giant punch), an
+    /// extra-life pickup, a dummy, an item pickup (fast move) and a second dummy. The room starts a fresh run first
+    /// (the providers soft reset, stage 0), as the title screen does.
+    /// </summary>
+    public static class Items
+    {
+        public static readonly string[] Areas = { "NegaJail", "Aviary", "Hell", "UltraLight" };
+        public const int Crate = 5, Merchant = 9, GiantPunch = 13, ExtraLife = 16, Dummy1 = 20, FastMove = 28, Dummy2 = 33;
+
+        /// <summary>Tile column c's centre, one row above the floor.</summary>
+        public static Vector3 At(int column) => new Vector3(column * 16 + 8, 24f);
+
+        public static void Register()
+        {
+            foreach (var area in Areas) Engine.Prefab("Enemies/" + area + "/VendingMachine", MerchantPrefab);
+
+            Build.Scene("Room_Items", () =>
+            {
+                NewRun();
+                Play.Room(40);
+                Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/Crate"), At(Crate), Quaternion.identity);
+                Object.Instantiate(Resources.Load<GameObject>("Enemies/NegaJail/VendingMachine"), At(Merchant), Quaternion.identity);
+                PlacedItem(UsableItemProvider.GIANT_PUNCH, At(GiantPunch));
+                var life = Object.Instantiate(Resources.Load<UniqueCollectable>(StateDispatcher.CASH_PREFAB), At(ExtraLife), Quaternion.identity);
+                life.key = AttributeProvider.LIVES;
+                life.float_variable = 1f;
+                life.disappearTime = 600f;
+                life.SetOwner(new SpawnEmployee("placed", life));
+                Dummy(At(Dummy1));
+                PlacedItem(UsableItemProvider.FAST_MOVE, At(FastMove));
+                Dummy(At(Dummy2));
+            });
+        }
+
+        /// <summary>The run as the title screen starts it (StateDispatcher.StartNewGame without its scene load).</summary>
+        static void NewRun()
+        {
+            StateDispatcher.Init();
+            StateDispatcher.ResetSystems();
+        }
+
+        /// <summary>An item pickup set in the room: it keeps its key (useCurrent) and stays until taken.</summary>
+        static void PlacedItem(string key, Vector3 pos)
+        {
+            var item = Object.Instantiate(Resources.Load<ItemCollectable>(StateDispatcher.ITEM_PREFAB), pos, Quaternion.identity);
+            item.useCurrent = true;
+            item.itemKey = key;
+            item.disappearTime = 600f;
+            item.SetOwner(new SpawnEmployee("placed", item));
+        }
+
+        /// <summary>A still body with 3 life that hurts the player on touch.</summary>
+        static void Dummy(Vector3 pos)
+        {
+            var go = Build.Obj("Dummy", pos);
+            go.layer = Play.ENEMY;
+            var body = go.AddComponent<ArcadeBody>();
+            body.life = 3f;
+            body.gravity = 300f;
+            body.isStatic = true;
+            body.maxVelocity = new Vector3(200f, 300f);
+            body.groundMask = Play.GroundMask;
+            body.collisionBox = Build.Add<BoxCollisionMask>("CollisionBox", pos, go.transform, b => b.size = new Vector2(16f, 16f));
+            body.hitBox = body.collisionBox;
+            body.spriteGroup = Build.Obj("SpriteGroup", pos, go.transform);
+            Build.Add<tk2dSprite>("Sprite", pos, body.spriteGroup.transform);
+        }
+
+        /// <summary>The merchant: a still, untouchable body tagged Merchant, standing on the tile it is placed in.</summary>
+        static void MerchantPrefab(GameObject go)
+        {
+            go.tag = "Merchant";
+            go.layer = Play.ENEMY;
+            var body = go.AddComponent<ArcadeBody>();
+            body.unkillable = true;
+            body.noStompable = true;
+            body.isStatic = true;
+            body.noCollideTilemap = true;
+            body.dealDamage = 0;
+            body.groundMask = Play.GroundMask;
+            body.collisionBox = Build.Add<BoxCollisionMask>("CollisionBox", new Vector3(0f, 8f), go.transform, b => b.size = new Vector2(24f, 32f));
+            body.hitBox = body.collisionBox;
+            body.spriteGroup = Build.Obj("SpriteGroup", default, go.transform);
+            Build.Add<tk2dSprite>("Sprite", default, body.spriteGroup.transform);
+            go.AddComponent<VendingMachine>();
+        }
+    }
+}
