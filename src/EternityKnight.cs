@@ -364,6 +364,7 @@ public class EternityKnight : MonoBehaviour
 
     IEnumerator ChasePlayer()
     {
+        currentState = "chase";
         // A 76% chance that this chase also carries the thrust hitbox.
         if (UnityEngine.Random.Range(0f, 1f) < 0.76f)
         {

@@ -155,4 +155,64 @@ public class BossesTests
         Assert.Equal(192f, zoneB.MaxY);
         Assert.Empty(Gizmos.calls);
     }
+
+    [Fact]
+    public void PeakMasterBelowFortyPercentSweepsItsBeamAcrossTheRoomAndHurtsThePlayer()
+    {
+        Host.Boot("PeakMasterBossScene");
+        var body = Body("PeakMaster");
+        var peak = body.GetComponent<PeakMasterLogic>();
+        var player = StateDispatcher.gameLoop.playerController;
+        var attributes = StateDispatcher.playerUpgradeProvider.attributeProvider;
+        Assert.True(RunUntil(() => !StateDispatcher.gameLoop.freezePlayer, 200));
+        for (int i = 0; i < 3; i++)
+        {
+            player.HurtOther(body, 1);
+            Run(60);
+        }
+        Assert.Equal(2f, body.life);
+        Assert.False(peak.beamEndCap.activeSelf);
+
+        float full = attributes.hp, minX = 0f, maxX = 0f;
+        bool hurt = false;
+        Assert.True(RunUntil(() =>
+        {
+            hurt |= attributes.hp < full;
+            if (peak.beamEndCap.activeSelf)
+            {
+                minX = Mathf.Min(minX, peak.beamEndCap.transform.position.x);
+                maxX = Mathf.Max(maxX, peak.beamEndCap.transform.position.x);
+            }
+            return peak.beamBlast.GetPosition(0).x == -300f;
+        }, 900));
+        Assert.InRange(maxX, 590f, 600f);
+        Assert.True(minX < -110f);
+        Assert.True(hurt);
+        Run(2);
+        Assert.Equal(450f, body.gravity);
+        Assert.Equal(Quaternion.identity, body.transform.rotation);
+    }
+
+    [Fact]
+    public void ArmouredKnightHolySlashesThrowsAShadowBallThatBurstsAndFollowsToSlash()
+    {
+        Host.Boot("FinalArea", 12);
+        var player = StateDispatcher.gameLoop.playerController;
+        Host.Press(KeyCode.RightArrow);
+        Assert.True(RunUntil(() => player.transform.position.x > 400f, 200));
+        Host.Release(KeyCode.RightArrow);
+        var knight = UnityEngine.Object.FindObjectOfType<EternityKnight>();
+        Assert.True(RunUntil(() => knight.armorActivated, 1000));
+
+        bool sword = false, ball = false, burst = false, slash = false;
+        Assert.True(RunUntil(() =>
+        {
+            sword |= knight.HolySword.activeSelf;
+            ball |= UnityEngine.Object.FindObjectOfType<ShadowBallMainProjectile>() != null;
+            burst |= UnityEngine.Object.FindObjectsOfType<LinearProjectile>().Length == 5;
+            slash |= knight.SlashHitbox.activeSelf;
+            return sword && ball && burst && slash;
+        }, 900), $"sword {sword} ball {ball} burst {burst} slash {slash}");
+        Assert.True(knight.armorActivated);
+    }
 }

@@ -292,4 +292,59 @@ public class ItemsTests
         Assert.Equal(4f, Attrs.GetMaxValue(AttributeProvider.HP));
         Assert.Equal(4f, Attrs.hp);
     }
+
+    // The three jobs in the area scene (FullAreaGenerator, seed 3: the player drops in right of a crate and the merchant).
+    static void BootArea()
+    {
+        Host.Boot("FullAreaGenerator", 3);
+        Host.Press(KeyCode.RightArrow);
+        Host.Run(20);
+        Host.Release(KeyCode.RightArrow);
+        Host.Run(40);
+    }
+
+    [Fact]
+    public void AreaCrateLootIsTaken()
+    {
+        BootArea();
+        Tap(KeyCode.LeftArrow, 2, 8);
+        Tap(KeyCode.X, 3, 20);
+        Assert.Null(Object.FindObjectsOfType<Breakable>().FirstOrDefault(b => b.name.StartsWith("Crate") && b.transform.position.x < 300));
+        Assert.Equal(0f, Attrs.Cash);
+        Host.Press(KeyCode.RightArrow);
+        Host.Run(95);
+        Host.Release(KeyCode.RightArrow);
+        Assert.Equal(2000f, Attrs.Cash);
+    }
+
+    [Fact]
+    public void AreaHeldGiantPunchFliesRight()
+    {
+        BootArea();
+        ItemsProvider.PickUpItem(UsableItemProvider.GIANT_PUNCH);
+        Tap(KeyCode.C, 2, 4);
+        Assert.Contains("state PlayerUseItemState", Host.Dump());
+        Assert.False(ItemsProvider.HasItem());
+        Host.Run(20);
+        Assert.Contains(Active<LinearProjectile>(), l => l.name.StartsWith("GiantPunch") && l.transform.position.x > Player.transform.position.x + 40);
+    }
+
+    [Fact]
+    public void AreaMerchantSellsAnOffer()
+    {
+        BootArea();
+        Attrs.SetIn(AttributeProvider.CASH, StartCash); // what a new run starts with
+        Host.Press(KeyCode.LeftArrow);
+        for (int i = 0; i < 200 && Player.transform.position.x > 285; i++) Host.Run(1);
+        Host.Release(KeyCode.LeftArrow);
+        Tap(KeyCode.X, 3, 20);
+        var shop = Object.FindObjectOfType<Mobile_VendingMachineUI>();
+        Assert.True(StateDispatcher.gameLoop.blockUpdate);
+        var offer = shop.vendingMachine.vr.items[1];
+        Tap(KeyCode.RightArrow, 2, 2);
+        Tap(KeyCode.Return, 2, 2);
+        Assert.True(offer.bought);
+        Assert.Equal(StartCash - offer.cost, Attrs.Cash);
+        Assert.False(StateDispatcher.gameLoop.blockUpdate);
+    }
 }

@@ -55,40 +55,40 @@ namespace Example.Scenes
                 if (pc != null && pc.GetComponent<BoxCollider2D>() == null) pc.gameObject.AddComponent<BoxCollider2D>().size = pc.collisionBox.size;
             });
 
-            // Rooms 16 tiles wide (walls at columns 0 and 15), the player at column 3.
-            Room("Hopper", Tile(10, 1));
+            // Rooms 12 tiles wide (walls at columns 0 and 11), the player at column 3.
+            Room("Hopper", Tile(8, 1));
             Room("Kalpo", Tile(8, 1));
-            Room("Krabo", Tile(10, 1));
-            Room("Murtle", Tile(10, 1));
+            Room("Krabo", Tile(8, 1));
+            Room("Murtle", Tile(8, 1));
             Room("PunchGrunt", Tile(8, 1));
             Room("QuickDropper", new Vector3(64f, 136f));
-            Room("RodMinister", Tile(10, 1));
-            Room("ShieldFerg", Tile(10, 1));
-            Room("SpinHead", Tile(10, 1));
-            Room("SwiftBird", new Vector3(152f, 26f));
+            Room("RodMinister", Tile(8, 1));
+            Room("ShieldFerg", Tile(8, 1));
+            Room("SpinHead", Tile(8, 1));
+            Room("SwiftBird", new Vector3(136f, 26f));
             // On a ledge, so its down-left shot meets the player.
             Room("MultiShotBot", Tile(8, 6), 5);
-            Room("GunMinistrel", Tile(10, 1));
+            Room("GunMinistrel", Tile(8, 1));
             Room("Spikes", new Vector3(88f, 20f));
             Build.Scene("Room_Crate", () =>
             {
-                Play.Room(16);
+                Play.Room(12);
                 // A ledge above the player's reach: a crate there is knocked away before it breaks.
                 var map = Object.FindObjectOfType<tk2dTileMap>();
                 for (int x = 5; x < 8; x++) map.SetTile(x, 3, 0, 0);
                 map.Build();
                 Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/GemCrate"), Tile(6, 4), Quaternion.identity);
-                Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/Crate"), Tile(10, 1), Quaternion.identity);
+                Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/Crate"), Tile(9, 1), Quaternion.identity);
             });
         }
 
         static void Room(string name, Vector3 pos, int ledgeRow = 0) => Build.Scene("Room_" + name, () =>
         {
-            Play.Room(16);
+            Play.Room(12);
             if (ledgeRow > 0)
             {
                 var map = Object.FindObjectOfType<tk2dTileMap>();
-                for (int x = -1; x < 2; x++) map.SetTile((int)pos.x / 16 + x, ledgeRow, 0, 0);
+                map.SetTile((int)pos.x / 16, ledgeRow, 0, 0);
                 map.Build();
             }
             Object.Instantiate(Resources.Load<GameObject>(PathOf(name)), pos, Quaternion.identity);
@@ -160,7 +160,7 @@ namespace Example.Scenes
                 r.playerDetectArea = DetectArea(r.spriteGroup.transform);
                 r.playerMask = 1 << Play.PLAYER;
                 r.activationArea = 240f;
-                r.walkSpeed = 25f;
+                r.walkSpeed = 30f;
                 r.chargeSpeed = 100f;
             } },
             { "ShieldFerg", go =>
@@ -204,7 +204,7 @@ namespace Example.Scenes
                 g.playerDetectArea = DetectArea(g.spriteGroup.transform);
                 g.playerMask = 1 << Play.PLAYER;
                 g.activationArea = 240f;
-                g.walkSpeed = 25f;
+                g.walkSpeed = 30f;
                 var launcher = go.AddComponent<FowardLauncher>();
                 launcher.LaunchSpot = Build.Obj("LaunchSpot", new Vector3(10f, 2f), g.spriteGroup.transform);
                 launcher.projectile = Resources.Load<LinearProjectile>(GunShot);
