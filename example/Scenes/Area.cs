@@ -21,31 +21,15 @@ namespace Example.Scenes
             {
                 go.tag = "Exit";
                 go.layer = Play.ENEMY;
-                var body = Body(go, new Vector2(24f, 32f), 0f);
+                var body = Build.Body(go, new Vector2(24f, 32f), 0f, "Exit");
                 body.unkillable = true;
                 body.isStatic = true;
                 body.noCollideTilemap = true;
-                body.tk2dSpriteAnimator.clipTable = "Exit";
             });
 
             Crate("Crate", "cash", 4);
             Crate("GemCrate", "gems", 3);
             Crate("ExpCrate", "gems", 6);
-        }
-
-        /// <summary>A body with a collision box (also its hit box) and a sprite group holding sprite and animator.</summary>
-        static ArcadeBody Body(GameObject go, Vector2 size, float gravity)
-        {
-            var body = go.AddComponent<ArcadeBody>();
-            body.gravity = gravity;
-            body.maxVelocity = new Vector3(200f, 300f);
-            body.groundMask = Play.GroundMask;
-            body.collisionBox = Build.Add<BoxCollisionMask>("CollisionBox", default, go.transform, b => b.size = size);
-            body.hitBox = body.collisionBox;
-            body.spriteGroup = Build.Obj("SpriteGroup", default, go.transform);
-            var sprite = Build.Add<tk2dSprite>("Sprite", default, body.spriteGroup.transform);
-            body.tk2dSpriteAnimator = sprite.gameObject.AddComponent<tk2dSpriteAnimator>();
-            return body;
         }
 
         static void Loot(string path, System.Action<GameObject> kind)
@@ -54,7 +38,7 @@ namespace Example.Scenes
             {
                 go.tag = "Collectable";
                 go.layer = Play.LOOT;
-                var body = Body(go, new Vector2(8f, 8f), 300f);
+                var body = Build.Body(go, new Vector2(8f, 8f), 300f, "");
                 body.isConsumable = true;
                 body.unkillable = true;
                 kind(go);
@@ -68,7 +52,7 @@ namespace Example.Scenes
                 // Passable: the player walks through a crate without harm; punches and stomps still break it.
                 go.tag = "Passable";
                 go.layer = Play.ENEMY;
-                var body = Body(go, new Vector2(16f, 16f), 300f);
+                var body = Build.Body(go, new Vector2(16f, 16f), 300f, "");
                 body.life = 2f;
                 body.isStatic = true;
                 body.noStompable = false;

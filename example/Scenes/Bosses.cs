@@ -56,15 +56,8 @@ namespace Example.Scenes
         static ArcadeBody Body(GameObject go, string clips, Vector2 size, float life, float gravity = 450f)
         {
             go.layer = Play.ENEMY;
-            var body = go.AddComponent<ArcadeBody>();
-            body.spriteGroup = Build.Obj("SpriteGroup", go.transform.position, go.transform);
-            var sprite = Build.Add<tk2dSprite>("Sprite", go.transform.position, body.spriteGroup.transform);
-            sprite.gameObject.AddComponent<tk2dSpriteAnimator>().clipTable = clips;
-            body.collisionBox = Build.Add<BoxCollisionMask>("Box", go.transform.position, go.transform, b => b.size = size);
-            body.hitBox = body.collisionBox;
+            var body = Build.Body(go, size, gravity, clips);
             body.life = life;
-            body.gravity = gravity;
-            body.groundMask = Play.GroundMask;
             body.maxVelocity = new Vector3(400f, 400f);
             body.useNormalTimeStep = true;
             body.explosion = "MainExplosion";

@@ -34,6 +34,29 @@ namespace Example.Scenes
             return c;
         }
 
+        /// <summary>
+        /// An ArcadeBody on go: one box for tiles and hits, and a sprite group holding the sprite, with an animator
+        /// playing `clipTable` unless it is null. Children stand at go's position.
+        /// </summary>
+        public static ArcadeBody Body(GameObject go, Vector2 size, float gravity, string clipTable = null)
+        {
+            var at = go.transform.position;
+            var body = go.AddComponent<ArcadeBody>();
+            body.gravity = gravity;
+            body.maxVelocity = new Vector3(200f, 300f);
+            body.groundMask = Play.GroundMask;
+            body.collisionBox = Add<BoxCollisionMask>("CollisionBox", at, go.transform, b => b.size = size);
+            body.hitBox = body.collisionBox;
+            body.spriteGroup = Obj("SpriteGroup", at, go.transform);
+            var sprite = Add<tk2dSprite>("Sprite", at, body.spriteGroup.transform);
+            if (clipTable != null)
+            {
+                body.tk2dSpriteAnimator = sprite.gameObject.AddComponent<tk2dSpriteAnimator>();
+                body.tk2dSpriteAnimator.clipTable = clipTable;
+            }
+            return body;
+        }
+
         /// <summary>A text mesh showing `text`.</summary>
         public static tk2dTextMesh Text(string name, string text, Vector3 position = default, Transform parent = null)
             => Add<tk2dTextMesh>(name, position, parent, t => t.text = text);

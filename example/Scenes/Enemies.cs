@@ -230,22 +230,11 @@ namespace Example.Scenes
         static ArcadeBody Body(GameObject go, string table, Vector2 size, float life, float gravity = 450f)
         {
             go.layer = Play.ENEMY;
-            var body = go.AddComponent<ArcadeBody>();
+            var body = Build.Body(go, size, gravity, table);
             body.life = life;
-            body.gravity = gravity;
             body.explosion = "MainExplosion";
-            body.maxVelocity = new Vector3(200f, 300f);
-            body.groundMask = Play.GroundMask;
-            body.collisionBox = Build.Add<BoxCollisionMask>("CollisionBox", default, go.transform, b => b.size = size);
             body.hitBox = Build.Add<BoxCollisionMask>("HitBox", default, go.transform, b => b.size = size - new Vector2(2f, 2f));
-            body.spriteGroup = Build.Obj("SpriteGroup", default, go.transform);
-            var sprite = Build.Add<tk2dSprite>("Sprite", default, body.spriteGroup.transform);
-            if (table != null)
-            {
-                body.tk2dSpriteAnimator = sprite.gameObject.AddComponent<tk2dSpriteAnimator>();
-                body.tk2dSpriteAnimator.clipTable = table;
-                body.deathAnime = table + "Die";
-            }
+            if (table != null) body.deathAnime = table + "Die";
             return body;
         }
 

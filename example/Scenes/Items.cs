@@ -60,16 +60,9 @@ namespace Example.Scenes
         {
             var go = Build.Obj("Dummy", pos);
             go.layer = Play.ENEMY;
-            var body = go.AddComponent<ArcadeBody>();
+            var body = Build.Body(go, new Vector2(16f, 16f), 300f);
             body.life = 3f;
-            body.gravity = 300f;
             body.isStatic = true;
-            body.maxVelocity = new Vector3(200f, 300f);
-            body.groundMask = Play.GroundMask;
-            body.collisionBox = Build.Add<BoxCollisionMask>("CollisionBox", pos, go.transform, b => b.size = new Vector2(16f, 16f));
-            body.hitBox = body.collisionBox;
-            body.spriteGroup = Build.Obj("SpriteGroup", pos, go.transform);
-            Build.Add<tk2dSprite>("Sprite", pos, body.spriteGroup.transform);
         }
 
         /// <summary>The merchant: a still, untouchable body tagged Merchant, standing on the tile it is placed in.</summary>
@@ -77,17 +70,14 @@ namespace Example.Scenes
         {
             go.tag = "Merchant";
             go.layer = Play.ENEMY;
-            var body = go.AddComponent<ArcadeBody>();
+            var body = Build.Body(go, new Vector2(24f, 32f), 0f);
+            body.collisionBox.transform.localPosition = new Vector3(0f, 8f);
+            body.maxVelocity = Vector3.zero;
             body.unkillable = true;
             body.noStompable = true;
             body.isStatic = true;
             body.noCollideTilemap = true;
             body.dealDamage = 0;
-            body.groundMask = Play.GroundMask;
-            body.collisionBox = Build.Add<BoxCollisionMask>("CollisionBox", new Vector3(0f, 8f), go.transform, b => b.size = new Vector2(24f, 32f));
-            body.hitBox = body.collisionBox;
-            body.spriteGroup = Build.Obj("SpriteGroup", default, go.transform);
-            Build.Add<tk2dSprite>("Sprite", default, body.spriteGroup.transform);
             go.AddComponent<VendingMachine>();
         }
     }
