@@ -350,6 +350,7 @@ public class EternityKnight : MonoBehaviour
         arcadeBody.velocity.y = 40f;
         arcadeBody.velocity.x = dir * thrustSpeed;
         currentState = "thrusting";
+        yield return new WaitForSeconds(0.04f);
         while (!arcadeBody.CheckSides())
         {
             yield return new WaitForEndOfFrame();

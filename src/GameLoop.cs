@@ -119,6 +119,10 @@ public class GameLoop : MonoBehaviour {
 		collisionSolver.HandleHorizontalTilemapCollision(body.transform, body.collisionBox, body.velocity, out horizontalDisplacement, ref body.touchContacts);
 		collisionSolver.HandleVerticalTilemapCollision(body.transform, body.collisionBox, body.velocity, out verticalDisplacement, ref body.touchContacts);
 		body.MovePosition(body.transform.position + new Vector3(horizontalDisplacement, verticalDisplacement, 0f));
+		// A body walking into a wall on the side it faces turns round (Murtle leaves its turn to this).
+		if (body.velocity.x * body.facing > 0 && (body.facing < 0 ? body.touchContacts.left : body.touchContacts.right)) {
+			body.ChangeFacing(-body.facing);
+		}
 	}
 
 	public void PromptPause() {

@@ -62,13 +62,18 @@ public class VendingMachineUI : MonoBehaviour
 
 	VirtualController virtualController;
 
+	// Found on the first activation: OpenShop runs before Start does.
+	void Awake()
+	{
+		virtualController = FindObjectOfType<VirtualController> ();
+	}
+
 	/// <summary>
 	/// Resolving index 0 here requires the vend request to hold at least one item when the object
 	/// starts.
 	/// </summary>
 	void Start()
 	{
-		virtualController = FindObjectOfType<VirtualController> ();
 		canBuy = false;
 		current = 0;
 		ResolveIndex ();

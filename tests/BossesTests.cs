@@ -122,6 +122,24 @@ public class BossesTests
     }
 
     [Fact]
+    public void UnarmouredKnightThrustsAwayFromTheWallItWaitedAt()
+    {
+        Host.Boot("FinalArea");
+        var player = StateDispatcher.gameLoop.playerController;
+        Host.Press(KeyCode.RightArrow);
+        Assert.True(RunUntil(() => player.transform.position.x > 400f, 200));
+        Host.Release(KeyCode.RightArrow);
+        var knight = UnityEngine.Object.FindObjectOfType<EternityKnight>();
+        var body = knight.GetComponent<ArcadeBody>();
+        // Before its armour only the thrust moves it at thrustSpeed.
+        Assert.True(RunUntil(() => Mathf.Abs(body.velocity.x) == knight.thrustSpeed, 600));
+        float wall = body.transform.position.x;
+        Assert.True(knight.ThrustHitbox.activeSelf);
+        Assert.True(RunUntil(() => body.velocity.x == 0f, 120));
+        Assert.True(Mathf.Abs(body.transform.position.x - wall) > 150f);
+    }
+
+    [Fact]
     public void TeleporterWakesTheNextZoneRecentresAndStartsTheFinalAct()
     {
         Host.Boot("FinalArea");

@@ -124,12 +124,31 @@ public class EnemiesTests
         Host.Run(60);
         Assert.Equal(25f, Mathf.Abs(murtle.velocity.x));
         Assert.Equal("MurtleWalk", murtle.tk2dSpriteAnimator.CurrentClip.name);
+        // Seed 1 walks it right into the wall (x 168); the body's facing turns there and it walks back.
+        Host.Run(200);
+        Assert.Equal(-1, murtle.facing);
+        Assert.Equal(-25f, murtle.velocity.x);
+        Assert.True(murtle.transform.position.x < 150f);
 
         var ferg = Boot<ShieldFerg>("ShieldFerg");
         Host.Run(2);
         float dir = Mathf.Sign(ferg.velocity.x);
         Host.Run(120);
         Assert.Equal(-dir, Mathf.Sign(ferg.velocity.x));
+    }
+
+    [Fact]
+    public void MinistrelWalkingLeftTurnsAtTheWall()
+    {
+        // Seed 2 starts it walking left; the player is parked out of its sight.
+        Host.Boot("Room_GunMinistrel", 2);
+        var gun = Bodies("GunMinistrel").Single();
+        StateDispatcher.gameLoop.freezePlayer = true;
+        Player.transform.position = new Vector3(96f, 160f);
+        Host.Run(60);
+        Assert.Equal(-30f, gun.velocity.x);
+        Host.Run(180);
+        Assert.Equal(30f, gun.velocity.x);
     }
 
     [Fact]

@@ -105,6 +105,32 @@ public class ItemsTests
         Assert.False(StateDispatcher.gameLoop.blockUpdate);
     }
 
+    [Fact]
+    public void DesktopShopOpensFirstTimeBuysWithBackShowsSoldOutAndClosesWithAccept()
+    {
+        Host.Boot("Room_Items_Desktop");
+        Host.Run(30);
+        WalkTo(112f);
+        Tap(KeyCode.X, 3, 45);
+        var shop = Object.FindObjectOfType<VendingMachineUI>();
+        var offers = shop.vendingMachine.vr.items;
+        Assert.True(StateDispatcher.gameLoop.blockUpdate);
+        Assert.Equal("VendingMachine", StateDispatcher.audioManager.sounds.lastOneShot.name);
+        Tap(KeyCode.DownArrow, 2, 2);
+        Tap(KeyCode.Backspace, 2, 2);
+        Assert.True(offers[1].bought);
+        Assert.Equal(StartCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
+        Assert.False(shop.gameObject.activeSelf);
+
+        Host.Run(10);
+        Tap(KeyCode.X, 3, 45);
+        Assert.True(shop.gameObject.activeSelf);
+        Assert.Contains("text ItemName1: SOLD OUT", Host.Dump());
+        Tap(KeyCode.Return, 2, 2);
+        Assert.False(shop.gameObject.activeSelf);
+        Assert.False(StateDispatcher.gameLoop.blockUpdate);
+    }
+
     [Theory]
     [InlineData(0.5f, 5, 0)]
     [InlineData(-0.5f, 0, 5)]

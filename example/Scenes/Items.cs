@@ -1,4 +1,5 @@
 // Loot, items and the vending machine: the merchant prefab of every area and the room Room_Items that runs these jobs.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Example.Scenes
@@ -20,22 +21,51 @@ namespace Example.Scenes
         {
             foreach (var area in Areas) Engine.Prefab("Enemies/" + area + "/VendingMachine", MerchantPrefab);
 
-            Build.Scene("Room_Items", () =>
+            Build.Scene("Room_Items", ItemsRoom);
+            Build.Scene("Room_Items_Desktop", () =>
             {
-                NewRun();
-                Play.Room(40);
-                Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/Crate"), At(Crate), Quaternion.identity);
-                Object.Instantiate(Resources.Load<GameObject>("Enemies/NegaJail/VendingMachine"), At(Merchant), Quaternion.identity);
-                PlacedItem(UsableItemProvider.GIANT_PUNCH, At(GiantPunch));
-                var life = Object.Instantiate(Resources.Load<UniqueCollectable>(StateDispatcher.CASH_PREFAB), At(ExtraLife), Quaternion.identity);
-                life.key = AttributeProvider.LIVES;
-                life.float_variable = 1f;
-                life.disappearTime = 600f;
-                life.SetOwner(new SpawnEmployee("placed", life));
-                Dummy(At(Dummy1));
-                PlacedItem(UsableItemProvider.FAST_MOVE, At(FastMove));
-                Dummy(At(Dummy2));
+                ItemsRoom();
+                DesktopShop();
             });
+        }
+
+        static void ItemsRoom()
+        {
+            NewRun();
+            Play.Room(40);
+            Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/Crate"), At(Crate), Quaternion.identity);
+            Object.Instantiate(Resources.Load<GameObject>("Enemies/NegaJail/VendingMachine"), At(Merchant), Quaternion.identity);
+            PlacedItem(UsableItemProvider.GIANT_PUNCH, At(GiantPunch));
+            var life = Object.Instantiate(Resources.Load<UniqueCollectable>(StateDispatcher.CASH_PREFAB), At(ExtraLife), Quaternion.identity);
+            life.key = AttributeProvider.LIVES;
+            life.float_variable = 1f;
+            life.disappearTime = 600f;
+            life.SetOwner(new SpawnEmployee("placed", life));
+            Dummy(At(Dummy1));
+            PlacedItem(UsableItemProvider.FAST_MOVE, At(FastMove));
+            Dummy(At(Dummy2));
+        }
+
+        /// <summary>The desktop shop (VendingMachineUI, read from the keys) in place of the mobile one under the UI.</summary>
+        static void DesktopShop()
+        {
+            var ui = Object.FindObjectOfType<UIAdapter>();
+            Object.Destroy(ui.GetComponentInChildren<Mobile_VendingMachineUI>(true).gameObject);
+            var shop = Build.Add<VendingMachineUI>("DesktopVendingUI", default, ui.transform);
+            shop.itemNameLabel = Build.Text("VendItemName", "", default, shop.transform);
+            shop.itemDescriptionLabel = Build.Text("VendItemDescription", "", default, shop.transform);
+            shop.playerCash = Build.Text("VendCash", "", default, shop.transform);
+            shop.costLabel = Build.Text("VendCost", "", default, shop.transform);
+            shop.selector = Build.Obj("Selector", default, shop.transform);
+            shop.items = new List<tk2dUIItem>();
+            shop.itemNames = new List<tk2dTextMesh>();
+            for (int i = 0; i < 3; i++)
+            {
+                var item = Build.Add<tk2dUIItem>("Item" + i, new Vector3(0f, -20f * i), shop.transform);
+                shop.items.Add(item);
+                shop.itemNames.Add(Build.Text("ItemName" + i, "", default, item.transform));
+            }
+            shop.gameObject.SetActive(false);
         }
 
         /// <summary>The run as the title screen starts it (StateDispatcher.StartNewGame without its scene load).</summary>

@@ -110,8 +110,10 @@ namespace UnityEngine
                 Vector2 c = Center(b);
                 if (Mathf.Abs(p.x - c.x) <= b.size.x / 2f && Mathf.Abs(p.y - c.y) <= b.size.y / 2f) return b;
             }
+            // A tile is a closed square, as a box is: a point on its face (a ray's full reach) touches it.
             foreach (tk2dTileMap m in maps)
-                if (m.IsSolidAt(p)) return m.tileCollider;
+                for (int i = 0; i < 4; i++)
+                    if (m.IsSolidAt(p - new Vector2(i % 2, i / 2) * 0.001f)) return m.tileCollider;
             return null;
         }
     }
