@@ -50,18 +50,21 @@ namespace Example
         public static void Press(KeyCode key) => Input.SetKey(key, true);
         public static void Release(KeyCode key) => Input.SetKey(key, false);
 
-        /// <summary>Mouse button 0 goes down for the next frame and up for the one after.</summary>
-        public static void Click()
+        /// <summary>Mouse button 0 goes down for the next frame and up for the one after, pointing at nothing, or at a
+        /// world point (a tap there: the collider under it gets OnMouseDown, then OnMouseUpAsButton).</summary>
+        public static void Click(Vector2? at = null)
         {
+            Input.SetPointer(at);
             Input.SetMouseButton(0, true);
             afterFrame.Add(() => Input.SetMouseButton(0, false));
         }
 
-        /// <summary>A controller button held for the next frame only.</summary>
+        /// <summary>A controller button held for the next two frames, so that play, which reads the pad before each fixed step,
+        /// sees it whatever the frame.</summary>
         public static void Pad(InControl.InputControlType control)
         {
             InControl.InputManager.SetPadButton(control, true);
-            afterFrame.Add(() => InControl.InputManager.SetPadButton(control, false));
+            afterFrame.Add(() => afterFrame.Add(() => InControl.InputManager.SetPadButton(control, false)));
         }
 
         /// <summary>Names of the registered scenes (read from the engine's registry, else from Build.Scene).</summary>
@@ -107,12 +110,13 @@ namespace Example
             }
         }
 
-        /// <summary>What the game shows: scene, frame, visible texts, the player, the bodies and the music.</summary>
+        /// <summary>What the game shows: scene, frame, visible texts, the player and the camera, the HUD, the bodies, the music and the mute.</summary>
         public static string Dump()
         {
             var sb = new StringBuilder();
             sb.Append("== scene ").Append((Try(() => SceneManager.GetActiveScene().name) is string n && n.Length > 0 ? n : "(none)")).Append(", frame ").Append(Engine.frameCount).Append('\n');
-            foreach (var t in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+            // A panel that the game hides by moving it far below (the pause menu's) is not visible.
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text) && t.transform.position.y > -1000f)
                          .OrderBy(t => t.gameObject.name, StringComparer.Ordinal))
                 sb.Append("text ").Append(t.gameObject.name).Append(": ").Append(t.text.Replace("\n", "\\n")).Append('\n');
 
@@ -126,36 +130,33 @@ namespace Example
                     Part(sb, "hp", () => F(attrs.hp));
                     Part(sb, "lives", () => F(attrs.GetRuntimeValue(AttributeProvider.LIVES)));
                     Part(sb, "cash", () => F(attrs.GetRuntimeValue(AttributeProvider.CASH)));
+                    Part(sb, "gems", () => F(attrs.Gems));
                 }
+                Part(sb, "item", () => StateDispatcher.usableItemProvider.HasItem() ? StateDispatcher.usableItemProvider.ActiveItem() : "none");
                 Part(sb, "state", () => Get(Get(pc, "playerStateMachine"), "currentState")?.GetType().Name);
                 Part(sb, "clip", () => pc.tkSpriteAnimator.CurrentClip?.name);
                 sb.Append('\n');
+                if (Try(() => pc.playCamera) is tk2dCamera cam) sb.Append("camera ").Append(Pos(cam.transform.position)).Append('\n');
+            }
+
+            // The HUD as UIAdapter keeps it: hp chunks filled of shown, jump charges shown, the gem bar's fill, the item icon.
+            var ui = Try(() => StateDispatcher.uiAdapter);
+            if (ui != null && ui.gameObject.activeInHierarchy)
+            {
+                var chunks = ui.lifeChunksInOrder.Where(c => c.gameObject.activeSelf).ToList();
+                sb.Append("hud hp ").Append(chunks.Count(c => c.lifeRed.spriteName == "HpPiece")).Append('/').Append(chunks.Count)
+                    .Append(" charges ").Append(ui.jumpChargesObjects.Count(o => o.activeSelf))
+                    .Append(" gems ").Append(F(ui.gemCountSprite.transform.localScale.y))
+                    .Append(" item ").Append(ui.itemIcon.gameObject.activeSelf ? ui.itemIcon.spriteName : "none").Append('\n');
             }
 
             foreach (var b in UnityEngine.Object.FindObjectsOfType<ArcadeBody>().Where(b => b.gameObject.activeInHierarchy))
                 sb.Append("body ").Append(b.gameObject.name).Append(' ').Append(Pos(b.transform.position)).Append(" life ").Append(F(b.life)).Append('\n');
 
-            var music = Music(Try<object>(() => StateDispatcher.audioManager));
-            if (music != null) sb.Append("music ").Append(music).Append('\n');
+            var audio = Try(() => StateDispatcher.audioManager);
+            if (audio != null && audio.music.isPlaying && audio.music.clip != null) sb.Append("music ").Append(audio.music.clip.name).Append('\n');
+            if (audio != null && audio.music.mute) sb.Append("sound muted\n");
             return sb.ToString();
-        }
-
-        /// <summary>The clip the AudioManager plays: a member named current/playing (else music/song/source) holding a clip, a playing AudioSource's clip, or a name.</summary>
-        static string Music(object audio)
-        {
-            if (audio == null || audio is UnityEngine.Object uo && uo == null) return null;
-            var members = audio.GetType().GetFields(All).Where(f => !f.IsStatic).Select(f => (f.Name, f.FieldType))
-                .Concat(audio.GetType().GetProperties(All).Where(p => p.GetIndexParameters().Length == 0).Select(p => (p.Name, p.PropertyType))).ToList();
-            foreach (var pattern in new[] { "current|playing", "music|song|source" })
-                foreach (var (name, _) in members.Where(m => Regex.IsMatch(m.Name, pattern, RegexOptions.IgnoreCase)))
-                {
-                    var v = Get(audio, name);
-                    if (Get(v, "isPlaying") is false) continue;
-                    if (v != null && !(v is string) && !(v is AudioClip)) v = Get(v, "clip");
-                    if (v is AudioClip c && c != null && !string.IsNullOrEmpty(c.name)) return c.name;
-                    if (v is string s && s.Length > 0) return s;
-                }
-            return null;
         }
 
         static void Part(StringBuilder sb, string label, Func<string> value)

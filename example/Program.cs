@@ -1,6 +1,7 @@
 // The example's entry point: loads a scene by name, runs frames at 60 a second, plays an input file and prints dumps.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -52,16 +53,19 @@ namespace Example
                 Console.WriteLine("no setup for scene '" + scene + "' yet; known scenes: " + string.Join(", ", Host.KnownScenes().DefaultIfEmpty("(none)")));
             for (int f = 1; ; f++)
             {
+                // The game quit (Application.Quit) in the frame just run: the run ends there, as the player does.
+                if (Application.hasQuit) { frames = f; break; }
                 foreach (var e in events.Where(e => e.frame == f)) e.act();
                 if (f >= frames) break;
                 Host.Run(1);
             }
             Console.Write(Host.Dump());
+            if (Application.hasQuit) Console.WriteLine("the game quit");
             Console.WriteLine("ran " + frames + " frames");
             return 0;
         }
 
-        /// <summary>Reads `&lt;frame&gt; press|release &lt;KeyCode&gt;`, `&lt;frame&gt; click`, `&lt;frame&gt; pad &lt;InputControlType&gt;`, `&lt;frame&gt; dump`; returns an error or null.</summary>
+        /// <summary>Reads `&lt;frame&gt; press|release &lt;KeyCode&gt;`, `&lt;frame&gt; click [x y]`, `&lt;frame&gt; pad &lt;InputControlType&gt;`, `&lt;frame&gt; dump`; returns an error or null.</summary>
         static string ParseLine(string line, List<(int, Action)> events)
         {
             string[] w = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -71,9 +75,16 @@ namespace Example
             string cmd = w.Length > 1 ? w[1].ToLowerInvariant() : "";
             int args = cmd == "press" || cmd == "release" || cmd == "pad" ? 1 : 0;
             if (cmd != "dump" && cmd != "click" && args == 0) return "unknown command (use press, release, click, pad or dump)";
-            if (w.Length != 2 + args) return cmd + (args == 1 ? " takes one name" : " takes nothing more");
+            if (cmd == "click" && w.Length == 4)
+            {
+                if (!float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                    || !float.TryParse(w[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return "click takes nothing or a point x y";
+                events.Add((frame, () => Host.Click(new Vector2(x, y))));
+                return null;
+            }
+            if (w.Length != 2 + args) return cmd + (args == 1 ? " takes one name" : cmd == "click" ? " takes nothing or a point x y" : " takes nothing more");
             if (cmd == "dump") events.Add((frame, () => Console.Write(Host.Dump())));
-            else if (cmd == "click") events.Add((frame, Host.Click));
+            else if (cmd == "click") events.Add((frame, () => Host.Click()));
             else if (cmd == "pad")
             {
                 if (!TryName(w[2], out InControl.InputControlType c)) return "unknown InputControlType '" + w[2] + "'";

@@ -41,7 +41,7 @@ public class AreaTests
 
     /// <summary>
     /// Holds key for `frames` frames. The loop steps at 0.02 s in 1/60 s frames, so every sixth frame has no step
-    /// and a press only seen then (WasPressed) is lost, as in the engine: the press starts on a frame with a step.
+    /// and a press held for that frame only is never read, as in the engine: the press starts on a frame with a step.
     /// </summary>
     static void Tap(KeyCode key, int frames = 1)
     {
@@ -159,6 +159,17 @@ public class AreaTests
     }
 
     [Fact]
+    public void JumpPressedBeforeAFrameWithNoStepIsSeen()
+    {
+        Host.Boot("FullAreaGenerator");
+        Host.Run(59);
+        // Z is down from frame 61, which has no fixed step; play reads it at the next step.
+        Host.Press(KeyCode.Z);
+        Host.Run(6);
+        Assert.Equal("PlayerJumpState", Host.Dump().Split("state ")[1].Split(' ')[0]);
+    }
+
+    [Fact]
     public void WorldLimitsHoldThePlayerIn()
     {
         var p = Room();
@@ -179,6 +190,13 @@ public class AreaTests
         Assert.Equal(5f - A.GetMaxValue("power"), body.life);
         Assert.True(body.transform.position.x > x);
         Assert.True(DG.Tweening.DOTween.IsTweening(p.playCamera.transform));
+        // The shake moves the camera inside its rig, so the camera goes on with the rig.
+        float rigX = p.cameraFollow.transform.position.x;
+        Host.Press(KeyCode.RightArrow);
+        Host.Run(90);
+        Assert.False(DG.Tweening.DOTween.IsTweening(p.playCamera.transform));
+        Assert.True(p.cameraFollow.transform.position.x > rigX + 20f);
+        Assert.InRange(p.playCamera.transform.position.x - p.cameraFollow.transform.position.x, -3f, 3f);
     }
 
     [Fact]
@@ -302,6 +320,10 @@ public class AreaTests
         Tap(KeyCode.Z);
         Host.Run(3);
         Assert.Equal(1, ui.jumpChargesObjects.Count(o => o.activeSelf));
+        string dump = Host.Dump();
+        Assert.Contains("hud hp 1/" + A.GetMaxValue("hp") + " charges 1 gems 0.5 item " + ui.itemIcon.spriteName + "\n", dump);
+        Assert.Contains(" item jump state ", dump);
+        Assert.Contains("camera (" + P.playCamera.transform.position.x.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ", ", dump);
     }
 
     [Theory]

@@ -14,13 +14,9 @@ public class ItemsTests
     static T[] Active<T>() where T : Component => Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
     static ArcadeBody Dummy(int column) => Active<ArcadeBody>().FirstOrDefault(b => b.name == "Dummy" && Mathf.Abs(b.transform.position.x - Items.At(column).x) < 12);
 
-    /// <summary>
-    /// Presses and releases a key. Play reads presses in the fixed step, and one frame in six (60 frames, 50 steps a
-    /// second) has none, so a press never starts on such a frame.
-    /// </summary>
+    /// <summary>Presses a key for `hold` frames (play reads keys before each fixed step; two frames always hold one), then releases it.</summary>
     static void Tap(KeyCode key, int hold = 2, int after = 0)
     {
-        if (Engine.frameCount % 6 == 0) Host.Run(1);
         Host.Press(key);
         Host.Run(hold);
         Host.Release(key);

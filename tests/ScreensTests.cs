@@ -17,7 +17,7 @@ public class ScreensTests
 
     static void Tap(KeyCode key, int times = 1)
     {
-        for (int i = 0; i < times; i++) { Host.Press(key); Host.Run(1); Host.Release(key); Host.Run(1); }
+        for (int i = 0; i < times; i++) { Host.Press(key); Host.Run(2); Host.Release(key); Host.Run(2); }
     }
 
     static void Pad(InputControlType button) { Host.Pad(button); Host.Run(2); }
@@ -65,6 +65,7 @@ public class ScreensTests
         Assert.Equal(GameObject.Find(current).transform.position, Object.FindObjectOfType<TitleScreenRoot>().selector.transform.position);
         Tap(KeyCode.M);
         Assert.True(StateDispatcher.audioManager.music.mute);
+        Assert.Contains("sound muted", Host.Dump());
         Tap(KeyCode.Z);
         Host.Run(1);
         Assert.Equal(scene, Scene);
@@ -153,7 +154,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void MobilePowerUpPickGrantsTheOfferAndGoesOn()
+    public void MobilePowerUpTappedOfferIsTakenAndPlayGoesOn()
     {
         Host.Boot("Mobile_PowerUpScene");
         Attrs.Gems = 3;
@@ -163,10 +164,15 @@ public class ScreensTests
         Tap(KeyCode.LeftArrow);
         Assert.Equal(first.Split('\n').Skip(1), Host.Dump().Split('\n').Skip(1));
         Tap(KeyCode.RightArrow, 5);
+        Assert.Equal(Color.white, ui.buyButtons[3].buttonAdapter.buttonSprite.color);
+        // A tap on the second offer selects it.
+        Host.Click(new Vector2(-30f, 30f));
+        Host.Run(2);
+        Assert.Equal(Color.white, ui.buyButtons[1].buttonAdapter.buttonSprite.color);
+        Assert.Equal(Color.gray, ui.buyButtons[3].buttonAdapter.buttonSprite.color);
         string name = ui.CurrentVRI.name;
         Assert.Contains("text PowerName: " + name, Host.Dump());
         Assert.Contains("text PowerDescription: " + ui.CurrentVRI.description, Host.Dump());
-        Assert.Equal(Color.white, ui.buyButtons[3].buttonAdapter.buttonSprite.color);
         Tap(KeyCode.Z);
         Assert.Contains("text GotItem: You Got " + name, Host.Dump());
         Assert.True(StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp(name));
@@ -206,7 +212,9 @@ public class ScreensTests
         Host.Run(75);
         Assert.Contains("text LivesLeft: Lives x " + (lives - 1), Host.Dump());
         Assert.Contains("text ContinueLabel: Continue", Host.Dump());
-        Pad(InputControlType.Start);
+        // A tap on Continue.
+        Host.Click(new Vector2(0f, -60f));
+        Host.Run(3);
         Assert.Equal("Mobile_AreaAnnouncer", Scene);
         SceneManager.LoadScene("ScreensRoom");
         Host.Run(2);
@@ -273,15 +281,15 @@ public class ScreensTests
     }
 
     [Fact]
-    public void PauseMenuStopsPlayAndBrowsesTheHeldPowers()
+    public void TappedPauseButtonStopsPlayAndTheMenuBrowsesPowersShowsSettingsAndClosesOnStart()
     {
         Host.Boot("ScreensRoom");
         var powers = StateDispatcher.playerUpgradeProvider.powerUpsProvider;
         powers.GetPowerUp(PowerUpProvider.IRON_FIST);
         powers.GetPowerUp(PowerUpProvider.SPEED_CHARM);
         Host.Run(2);
-        StateDispatcher.mobilePauseUI.OpenWindow();
-        Host.Run(1);
+        Host.Click(new Vector2(140f, 100f));
+        Host.Run(2);
         Assert.True(StateDispatcher.gameLoop.gamePaused);
         Assert.Contains("text PauseCash: $" + Attrs.Cash.ToString("000000"), Host.Dump());
         Assert.Contains("text PauseItemName: No Item", Host.Dump());
@@ -297,16 +305,23 @@ public class ScreensTests
         Tap(KeyCode.Z);
         Assert.Equal(new Vector3(0, 0, 20), pause.powerScreen.transform.localPosition);
         Assert.Contains("text PausePowerName: IronFist", Host.Dump());
-        Tap(KeyCode.RightArrow, 2);
+        Tap(KeyCode.RightArrow);
         Assert.Contains("text PausePowerName: SpeedCharm", Host.Dump());
         Assert.Equal(1, pause.powerViewIndex);
         Tap(KeyCode.LeftArrow);
         Assert.Contains("text PausePowerName: IronFist", Host.Dump());
         Tap(KeyCode.X);
         Assert.Equal(new Vector3(0, 0, 20), pause.mainScreen.transform.localPosition);
+        // Settings is reached only by a tap; a tap beside a button does nothing.
+        Host.Click(new Vector2(0f, -60f));
+        Host.Run(2);
+        Assert.DoesNotContain("Border:", Host.Dump());
+        Host.Click(new Vector2(0f, -40f));
+        Host.Run(2);
+        Assert.Contains("text BorderedText: Border: Off", Host.Dump());
         Pad(InputControlType.Start);
         Assert.False(StateDispatcher.gameLoop.gamePaused);
-        Assert.Equal(-5000f, pause.mainScreen.transform.localPosition.y);
+        Assert.Equal(-5000f, pause.settingsScreen.transform.localPosition.y);
         Host.Press(KeyCode.RightArrow);
         Host.Run(20);
         Assert.True(player.position.x > at.x);

@@ -57,6 +57,16 @@ namespace Example.Scenes
             return body;
         }
 
+        /// <summary>A tappable button: a ButtonAdapter with its sprite and a collider of `size`, onUp calling `onUp` as the inspector would wire it.</summary>
+        public static ButtonAdapter Button(string name, Vector3 position, Transform parent, Vector2 size, UnityEngine.Events.UnityAction onUp = null)
+        {
+            var button = Add<ButtonAdapter>(name, position, parent);
+            button.gameObject.AddComponent<BoxCollider2D>().size = size;
+            Add<tk2dSprite>("Sprite", position, button.transform);
+            if (onUp != null) button.onUp.AddListener(onUp);
+            return button;
+        }
+
         /// <summary>A text mesh showing `text`.</summary>
         public static tk2dTextMesh Text(string name, string text, Vector3 position = default, Transform parent = null)
             => Add<tk2dTextMesh>(name, position, parent, t => t.text = text);

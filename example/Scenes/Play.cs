@@ -12,8 +12,8 @@ namespace Example.Scenes
     /// hurt: enemies, crates, the exit), LOOT 11 (collectables), SHOTS 12 (the player's projectiles).
     /// PlayerController.doDamageMask and hitBoxes are ENEMY, ArcadeBody.groundMask is GROUND.
     /// The player's collision box is 12 x 16, smaller than a 16 unit tile.
-    /// The loop steps at 0.02 s in frames of 1/60 s, so every sixth frame (frame 7, 13, ...) has no step: a press
-    /// held for that one frame only is never seen by the player's state (WasPressed), as in the engine.
+    /// The loop steps at 0.02 s in frames of 1/60 s, so every sixth frame (frame 7, 13, ...) has no step. Input is
+    /// read before each step (InControlManager.useFixedUpdate), so a press held for that one frame only is never seen.
     /// </summary>
     public static class Play
     {
@@ -149,11 +149,19 @@ namespace Example.Scenes
             return b;
         }
 
-        /// <summary>HUD with the pause menu and the vending UI under it, and the virtual controller.</summary>
+        /// <summary>Where the HUD's pause button is, in world units (the HUD stands at the origin, apart from the camera).</summary>
+        public static readonly Vector3 PauseButton = new Vector3(150f, 100f);
+
+        /// <summary>
+        /// HUD with the pause menu and the vending UI under it, and the virtual controller. Taps: the pause button at
+        /// (150, 100); with the menu open, Powers (-50, -40), Settings (0, -40), Close (50, -40), and Back (0, -60) on the
+        /// powers and settings screens; the shop's buy buttons at (0, 0), (40, 0) and (80, 0).
+        /// </summary>
         static void Hud()
         {
             var vc = Build.Add<VirtualController>("VirtualController");
-            vc.gameObject.AddComponent<InControlManager>();
+            // Play reads input in the fixed step (VirtualController.UseNormalUpdate turns this off for the shop).
+            vc.gameObject.AddComponent<InControlManager>().useFixedUpdate = true;
             vc.gameObject.AddComponent<TouchManager>();
             Build.Add<Camera>("TouchCamera", default, vc.transform);
             vc.itemButton = Build.Add<tk2dSprite>("ItemButton", default, vc.transform).gameObject;
@@ -190,8 +198,13 @@ namespace Example.Scenes
             pause.powerDisplayBox = Build.Add<SpriteRenderer>("PausePowerBox", default, pause.powerScreen.transform);
             pause.settingsScreen = Build.Add<SettingsScreen>("SettingsScreen", default, pause.transform);
             pause.settingsScreen.borderedText = Build.Text("BorderedText", "", default, pause.settingsScreen.transform);
-            pause.borderlessPauseButton = Build.Add<ButtonAdapter>("PauseButton", default, ui.transform).gameObject;
-            Build.Add<tk2dSprite>("Sprite", default, pause.borderlessPauseButton.transform);
+            pause.borderlessPauseButton = Build.Button("PauseButton", PauseButton, ui.transform, new Vector2(24f, 24f), pause.OpenWindow).gameObject;
+            // The menu's own buttons (taps only): powers, settings and close on the main screen, back on the other two.
+            Build.Button("PowersButton", new Vector3(-50f, -40f), pause.mainScreen.transform, new Vector2(40f, 20f), pause.ToPowersScreen);
+            Build.Button("SettingsButton", new Vector3(0f, -40f), pause.mainScreen.transform, new Vector2(40f, 20f), pause.ToSettingsScreen);
+            Build.Button("CloseButton", new Vector3(50f, -40f), pause.mainScreen.transform, new Vector2(40f, 20f), pause.CloseWindow);
+            Build.Button("BackButton", new Vector3(0f, -60f), pause.powerScreen.transform, new Vector2(40f, 20f), pause.ToMainScreen);
+            Build.Button("BackButton", new Vector3(0f, -60f), pause.settingsScreen.transform, new Vector2(40f, 20f), pause.ToMainScreen);
             pause.screenBlocker = Build.Obj("ScreenBlocker", default, pause.transform);
             ui.mobilePause = pause;
             ui.borderlessPauseButton = pause.borderlessPauseButton;
@@ -205,9 +218,7 @@ namespace Example.Scenes
             vend.buyButtons = new List<ButtonConfigure>();
             for (int i = 0; i < 3; i++)
             {
-                var button = Build.Add<ButtonAdapter>("BuyButton" + i, new Vector3(40f * i, 0f), vend.transform);
-                button.gameObject.AddComponent<BoxCollider2D>();
-                Build.Add<tk2dSprite>("Sprite", default, button.transform);
+                var button = Build.Button("BuyButton" + i, new Vector3(40f * i, 0f), vend.transform, new Vector2(36f, 20f));
                 vend.buyButtons.Add(new ButtonConfigure
                 {
                     buttonAdapter = button,

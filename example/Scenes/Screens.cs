@@ -116,9 +116,8 @@ namespace Example.Scenes
             ui.buyButtons = new List<ButtonConfigure>();
             for (int i = 0; i < 4; i++)
             {
-                var button = Build.Add<ButtonAdapter>("Offer" + i, new Vector3(-90f + 60f * i, 30f), ui.MainScreen.transform);
-                button.gameObject.AddComponent<BoxCollider2D>();
-                button.buttonSprite = Build.Add<tk2dSprite>("Sprite", button.transform.position, button.transform);
+                // Taps at (-90, 30), (-30, 30), (30, 30) and (90, 30): the screen's Start wires them to select the offer.
+                var button = Build.Button("Offer" + i, new Vector3(-90f + 60f * i, 30f), ui.MainScreen.transform, new Vector2(50f, 40f));
                 ui.buyButtons.Add(new ButtonConfigure { buttonAdapter = button, displayBox = Build.Add<SpriteRenderer>("Box" + i, button.transform.position, button.transform) });
             }
             ui.powerName = Build.Text("PowerName", "", new Vector3(0f, -20f), ui.MainScreen.transform);
@@ -151,8 +150,8 @@ namespace Example.Scenes
             Build.Add<LifeLossRoot>("LifeLossRoot", set: r =>
             {
                 r.livesLeft = Build.Text("LivesLeft", "", new Vector3(0f, 20f), r.transform);
-                r.continueButton = Build.Add<ButtonAdapter>("ContinueButton", new Vector3(0f, -60f), r.transform);
-                r.continueButton.gameObject.AddComponent<BoxCollider2D>();
+                // A tap at (0, -60) once it shows resumes play.
+                r.continueButton = Build.Button("ContinueButton", new Vector3(0f, -60f), r.transform, new Vector2(80f, 20f), r.Resume);
                 Build.Text("ContinueLabel", "Continue", r.continueButton.transform.position, r.continueButton.transform);
             });
         }

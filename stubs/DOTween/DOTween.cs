@@ -89,7 +89,7 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>A position shake: random offsets around the start position, smaller towards the end, back to the start at the end.</summary>
+    /// <summary>A shake of the local position: random offsets around the start, smaller towards the end, back to the start at the end.</summary>
     internal sealed class ShakeTweener : Tweener
     {
         readonly Transform tr;
@@ -105,7 +105,7 @@ namespace DG.Tweening
         }
         internal override void Startup()
         {
-            start = tr.position;
+            start = tr.localPosition;
             int n = Math.Max(2, (int)(vibrato * duration));
             points = new Vector3[n + 1];
             for (int i = 1; i < n; i++)
@@ -120,7 +120,7 @@ namespace DG.Tweening
             int n = points.Length - 1;
             float p = duration > 0f ? Math.Clamp(t / duration, 0f, 1f) * n : n;
             int i = Math.Min((int)p, n - 1);
-            tr.position = start + points[i] + (points[i + 1] - points[i]) * (p - i);
+            tr.localPosition = start + points[i] + (points[i + 1] - points[i]) * (p - i);
         }
     }
 

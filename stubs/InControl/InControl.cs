@@ -1,4 +1,4 @@
-// Stand-in for InControl: action sets bound to keyboard keys (the stand-in UnityEngine.Input) and pad buttons the host presses; refreshed on Engine.EarlyUpdate.
+// Stand-in for InControl: action sets bound to keyboard keys (the stand-in UnityEngine.Input) and pad buttons the host presses; refreshed once a frame, or before each fixed step when the manager's useFixedUpdate is set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,9 +22,13 @@ namespace InControl
 
         static InputManager()
         {
-            Engine.EarlyUpdate += Update;
+            Engine.EarlyUpdate += () => { if (!InFixedStep) Update(); };
+            Engine.EarlyFixedUpdate += () => { if (InFixedStep) Update(); };
             Engine.Resetting += padDown.Clear;
         }
+
+        /// <summary>As InControl's manager does: with useFixedUpdate set, actions refresh before each fixed step instead of each frame.</summary>
+        static bool InFixedStep => UnityEngine.Object.FindObjectOfType<InControlManager>() is InControlManager m && m.useFixedUpdate;
 
         /// <summary>Host hook: presses or releases a controller button; actions see it from the next refresh.</summary>
         public static void SetPadButton(InputControlType control, bool down)
@@ -210,7 +214,7 @@ namespace InControl
     public abstract class SingletonMonoBehavior<TComponent, TParentComponent> : MonoBehaviour
         where TComponent : MonoBehaviour where TParentComponent : MonoBehaviour { }
 
-    /// <summary>The manager object; the stand-in refreshes actions once a frame whatever useFixedUpdate says.</summary>
+    /// <summary>The manager object: useFixedUpdate picks when InputManager refreshes the actions.</summary>
     public class InControlManager : SingletonMonoBehavior<InControlManager, MonoBehaviour>
     {
         public bool useFixedUpdate;

@@ -14,9 +14,9 @@ namespace UnityEngine
         /// <summary>Frames run so far.</summary>
         public static int frameCount;
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static event Action EarlyUpdate, AfterUpdate, Resetting;
+        public static event Action EarlyUpdate, EarlyFixedUpdate, AfterUpdate, Resetting;
 
-        internal enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy }
+        internal enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnMouseDown, OnMouseUpAsButton }
         static readonly string[] msgNames = Enum.GetNames(typeof(Msg));
         static readonly Dictionary<Type, MethodInfo[]> msgCache = new Dictionary<Type, MethodInfo[]>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -59,9 +59,10 @@ namespace UnityEngine
             StartPending();
             fixedTime += FrameTime;
             Time.inFixed = true;
-            for (; fixedTime >= Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime) Broadcast(Msg.FixedUpdate);
+            for (; fixedTime >= Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime) { Raise(EarlyFixedUpdate); Broadcast(Msg.FixedUpdate); }
             Time.inFixed = false;
             StartPending();
+            SendMouseEvents();
             Broadcast(Msg.Update);
             ResumeRoutines(false);
             Raise(AfterUpdate);
@@ -76,7 +77,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (go.transform.parent is null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); routines.Clear(); doomed.Clear(); loads.Clear();
-            frameCount = 0; fixedTime = 0; activeScene = ""; loading = false;
+            frameCount = 0; fixedTime = 0; activeScene = ""; loading = false; mouseDownOn = null;
             Time.now = 0; Time.delta = 0; Time.fixedDeltaTime = 0.02f;
             Input.Clear();
             Application.hasQuit = false;
@@ -124,6 +125,25 @@ namespace UnityEngine
                 MonoBehaviour b = behaviours[i];
                 if (b.live && b.started) Send(b, m);
             }
+        }
+
+        static GameObject mouseDownOn;
+
+        /// <summary>As Unity does before Update: OnMouseDown to the collider's object under the pointer when mouse button 0
+        /// goes down, OnMouseUpAsButton when it comes up over that same object.</summary>
+        static void SendMouseEvents()
+        {
+            if (Input.GetMouseButtonDown(0)) { mouseDownOn = Physics2D.UnderPointer()?.gameObject; Mouse(mouseDownOn, Msg.OnMouseDown); }
+            else if (Input.GetMouseButtonUp(0))
+            {
+                if (mouseDownOn != null && Physics2D.UnderPointer()?.gameObject == mouseDownOn) Mouse(mouseDownOn, Msg.OnMouseUpAsButton);
+                mouseDownOn = null;
+            }
+        }
+
+        static void Mouse(GameObject go, Msg m)
+        {
+            if (go != null) foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour b && b.live) Send(b, m);
         }
 
         static void ResumeRoutines(bool endOfFrame)

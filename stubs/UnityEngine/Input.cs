@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 6: Input and KeyCode). Not in Unity: the host presses keys with SetKey/SetMouseButton.
+// Stands in for the Unity engine (part 6: Input and KeyCode). Not in Unity: the host presses keys with SetKey/SetMouseButton and points with SetPointer.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +12,9 @@ namespace UnityEngine
 
         public static void SetKey(KeyCode key, bool down) { if (down) hostKeys.Add(key); else hostKeys.Remove(key); }
         public static void SetMouseButton(int button, bool down) { if ((uint)button < 3) hostButtons[button] = down; }
+        /// <summary>Not in Unity: where the pointer is, in world units (no screen is drawn); null when it points at nothing.</summary>
+        public static void SetPointer(Vector2? worldPoint) { pointer = worldPoint; }
+        internal static Vector2? pointer;
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldBefore.Contains(key);
@@ -30,7 +33,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            hostKeys.Clear(); held.Clear(); heldBefore.Clear();
+            hostKeys.Clear(); held.Clear(); heldBefore.Clear(); pointer = null;
             System.Array.Clear(hostButtons); System.Array.Clear(buttons); System.Array.Clear(buttonsBefore);
         }
     }

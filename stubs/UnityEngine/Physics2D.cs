@@ -83,6 +83,17 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Not in Unity: the collider that the mouse messages go to, the box under the pointer on any layer but
+        /// Ignore Raycast (2), the nearest to the camera (lowest z) first.</summary>
+        internal static BoxCollider2D UnderPointer()
+        {
+            if (Input.pointer is not Vector2 p) return null;
+            BoxCollider2D best = null;
+            foreach (BoxCollider2D b in Boxes(~(1 << 2)))
+                if (Contains(b, p) && (best == null || b.transform.position.z < best.transform.position.z)) best = b;
+            return best;
+        }
+
         static bool InMask(Component c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
 
         static Vector2 Center(BoxCollider2D b) => (Vector2)b.transform.position + b.offset;
@@ -103,13 +114,16 @@ namespace UnityEngine
             return list;
         }
 
+        static bool Contains(BoxCollider2D b, Vector2 p)
+        {
+            Vector2 c = Center(b);
+            return Mathf.Abs(p.x - c.x) <= b.size.x / 2f && Mathf.Abs(p.y - c.y) <= b.size.y / 2f;
+        }
+
         static Collider2D HitAt(Vector2 p, List<BoxCollider2D> boxes, List<tk2dTileMap> maps)
         {
             foreach (BoxCollider2D b in boxes)
-            {
-                Vector2 c = Center(b);
-                if (Mathf.Abs(p.x - c.x) <= b.size.x / 2f && Mathf.Abs(p.y - c.y) <= b.size.y / 2f) return b;
-            }
+                if (Contains(b, p)) return b;
             // A tile is a closed square, as a box is: a point on its face (a ray's full reach) touches it.
             foreach (tk2dTileMap m in maps)
                 for (int i = 0; i < 4; i++)
