@@ -73,18 +73,21 @@ namespace Example
             if (!int.TryParse(w[0], out int frame) || frame < 0) return "the line must start with a frame number";
             frame = Math.Max(frame, 1);
             string cmd = w.Length > 1 ? w[1].ToLowerInvariant() : "";
-            int args = cmd == "press" || cmd == "release" || cmd == "pad" ? 1 : 0;
+            int args = cmd == "press" || cmd == "release" || cmd == "pad" ? 1 : cmd == "click" && w.Length == 4 ? 2 : 0;
             if (cmd != "dump" && cmd != "click" && args == 0) return "unknown command (use press, release, click, pad or dump)";
-            if (cmd == "click" && w.Length == 4)
-            {
-                if (!float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                    || !float.TryParse(w[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return "click takes nothing or a point x y";
-                events.Add((frame, () => Host.Click(new Vector2(x, y))));
-                return null;
-            }
             if (w.Length != 2 + args) return cmd + (args == 1 ? " takes one name" : cmd == "click" ? " takes nothing or a point x y" : " takes nothing more");
             if (cmd == "dump") events.Add((frame, () => Console.Write(Host.Dump())));
-            else if (cmd == "click") events.Add((frame, () => Host.Click()));
+            else if (cmd == "click")
+            {
+                Vector2? at = null;
+                if (args == 2)
+                {
+                    if (!float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                        || !float.TryParse(w[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return "click takes a point x y in numbers";
+                    at = new Vector2(x, y);
+                }
+                events.Add((frame, () => Host.Click(at)));
+            }
             else if (cmd == "pad")
             {
                 if (!TryName(w[2], out InControl.InputControlType c)) return "unknown InputControlType '" + w[2] + "'";

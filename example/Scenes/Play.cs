@@ -149,13 +149,11 @@ namespace Example.Scenes
             return b;
         }
 
-        /// <summary>Where the HUD's pause button is, in world units (the HUD stands at the origin, apart from the camera).</summary>
-        public static readonly Vector3 PauseButton = new Vector3(150f, 100f);
-
         /// <summary>
-        /// HUD with the pause menu and the vending UI under it, and the virtual controller. Taps: the pause button at
-        /// (150, 100); with the menu open, Powers (-50, -40), Settings (0, -40), Close (50, -40), and Back (0, -60) on the
-        /// powers and settings screens; the shop's buy buttons at (0, 0), (40, 0) and (80, 0).
+        /// HUD with the pause menu and the vending UI under it, and the virtual controller. The HUD stands at the origin,
+        /// apart from the camera. Taps (world units): the pause button at (150, 100); with the menu open, Powers (-50, -40),
+        /// Settings (0, -40), Close (50, -40), and Back (0, -60) on the powers and settings screens; the shop's buy buttons
+        /// at (0, 0), (40, 0) and (80, 0).
         /// </summary>
         static void Hud()
         {
@@ -198,7 +196,7 @@ namespace Example.Scenes
             pause.powerDisplayBox = Build.Add<SpriteRenderer>("PausePowerBox", default, pause.powerScreen.transform);
             pause.settingsScreen = Build.Add<SettingsScreen>("SettingsScreen", default, pause.transform);
             pause.settingsScreen.borderedText = Build.Text("BorderedText", "", default, pause.settingsScreen.transform);
-            pause.borderlessPauseButton = Build.Button("PauseButton", PauseButton, ui.transform, new Vector2(24f, 24f), pause.OpenWindow).gameObject;
+            pause.borderlessPauseButton = Build.Button("PauseButton", new Vector3(150f, 100f), ui.transform, new Vector2(24f, 24f), pause.OpenWindow).gameObject;
             // The menu's own buttons (taps only): powers, settings and close on the main screen, back on the other two.
             Build.Button("PowersButton", new Vector3(-50f, -40f), pause.mainScreen.transform, new Vector2(40f, 20f), pause.ToPowersScreen);
             Build.Button("SettingsButton", new Vector3(0f, -40f), pause.mainScreen.transform, new Vector2(40f, 20f), pause.ToSettingsScreen);

@@ -28,7 +28,10 @@ namespace InControl
         }
 
         /// <summary>As InControl's manager does: with useFixedUpdate set, actions refresh before each fixed step instead of each frame.</summary>
-        static bool InFixedStep => UnityEngine.Object.FindObjectOfType<InControlManager>() is InControlManager m && m.useFixedUpdate;
+        static bool InFixedStep => manager != null && manager.useFixedUpdate;
+
+        /// <summary>The scene's manager, the last one enabled.</summary>
+        internal static InControlManager manager;
 
         /// <summary>Host hook: presses or releases a controller button; actions see it from the next refresh.</summary>
         public static void SetPadButton(InputControlType control, bool down)
@@ -218,6 +221,8 @@ namespace InControl
     public class InControlManager : SingletonMonoBehavior<InControlManager, MonoBehaviour>
     {
         public bool useFixedUpdate;
+
+        void OnEnable() { InputManager.manager = this; }
     }
 
     /// <summary>On-screen touch controls: not rebuilt, only the switch is kept.</summary>
