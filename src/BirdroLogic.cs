@@ -69,7 +69,7 @@ public class BirdroLogic:MonoBehaviour{
 		arcadeBody.onUpdate += LUpdate;
 
 		// Generating initial facing direction
-		facing = Random.Range(0f, 1f) < 0.5f ? 1 : 1;
+		facing = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
 
 		arcadeBody.spriteGroup.transform.localScale = new Vector3(facing, 1, 1);
 

@@ -221,7 +221,9 @@ public class HironLogic : MonoBehaviour
         }
 
         moveToPosition2.anime = "AirShot";
-        moveToPosition2.SetDestination(transform.position + (Vector3.up * 5f), walkSpeed * 0.4f);
+        // A short rise from where the boss stands when the slip runs, not where it stood at reload.
+        moveToPosition2.SetDestination(Vector3.up * 5f, walkSpeed * 0.4f);
+        moveToPosition2.fromCurrentPosition = true;
 
 
         HoldPositionStateScript holdPosition = new HoldPositionStateScript(arcadeBody);

@@ -20,6 +20,11 @@ public class MoveToPositionStateScript : StateScript, IStateScript
 	public float tofacing;
 	public bool useFacing;
 
+	/// <summary>
+	/// The destination is an offset from where the body stands at Enter.
+	/// </summary>
+	public bool fromCurrentPosition;
+
 	private bool usePhysics;
 
 	public MoveToPositionStateScript(ArcadeBody ab) : base(ab)
@@ -58,9 +63,7 @@ public class MoveToPositionStateScript : StateScript, IStateScript
 	private void LookAtPlayer()
 	{
 		int facing = GetPlayerDirection();
-		// The scale is -facing, the reverse of the chase and melee scripts, so this sprite must
-		// face the other way by default.
-		arcadeBody.spriteGroup.transform.localScale = new Vector3(-facing, 1, 1);
+		arcadeBody.spriteGroup.transform.localScale = new Vector3(facing, 1, 1);
 		arcadeBody.facing = facing;
 	}
 
@@ -124,6 +127,11 @@ public class MoveToPositionStateScript : StateScript, IStateScript
 			// Enter.
 			GetPlayerLocation();
 			startPos = arcadeBody.transform.position;
+		}
+
+		if (fromCurrentPosition)
+		{
+			destination += arcadeBody.transform.position;
 		}
 
 		if (!usePhysics)

@@ -53,8 +53,7 @@ public class PeakMasterLogic : MonoBehaviour
 		playerController = FindObjectOfType<PlayerController>();
 		arcadeBody = GetComponent<ArcadeBody>();
         arcadeBody.onUpdate += LUpdate;
-		// Both branches give 1, so the boss always starts facing right.
-		facing = Random.Range (0f, 1f) < 0.5f ? 1 : 1;
+		facing = Random.Range (0f, 1f) < 0.5f ? 1 : -1;
 		arcadeBody.spriteGroup.transform.localScale = new Vector3(facing, 1f, 1f);
 
 		arcadeBody.overideTakeDamage += TakeDamage;
@@ -62,6 +61,7 @@ public class PeakMasterLogic : MonoBehaviour
 		arcadeBody.unkillable = false;
 		arcadeBody.noStompable = false;
 
+		currentPath = 0;
 		BootUpStateMachine ();
 
 		firstSwipe.gameObject.SetActive (false);
@@ -78,8 +78,6 @@ public class PeakMasterLogic : MonoBehaviour
 		StateDispatcher.uiAdapter.bossLife.transform.DOScaleX (300f * (arcadeBody.life / startLife), 2.7f).OnComplete (OnBossLifeFill);
 
 		StateDispatcher.gameLoop.freezePlayer = true;
-
-		currentPath = 0;
 
 		// Registers a pool of 20 blast projectiles under uniqueId; ShootAt finds them by this key,
 		// so it has to run before any shot.

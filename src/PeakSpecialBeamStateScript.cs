@@ -146,9 +146,8 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 			case "clear":
 				arcadeBody.tk2dSpriteAnimator.Play("BeamStart");
 				lerpTimer += StateDispatcher.timeStep;
-				// lastPoint was reset to zero above, so the origin slides toward the world origin,
-				// not the beam end.
-				pl = Vector3.Lerp(defaultPositions[0], lastPoint, lerpTimer);
+				// The origin slides along the beam to its end, clearing it.
+				pl = Vector3.Lerp(defaultPositions[0], beamBlast.GetPosition(1), lerpTimer);
 				beamBlast.SetPosition(0, pl);
 
 				if (lerpTimer >= 1)

@@ -94,6 +94,28 @@ public class BossesTests
     }
 
     [Fact]
+    public void DashingJacoFacesThePlayerItDashesAt()
+    {
+        Host.Boot("JacoBossScene");
+        var body = Body("Jaco");
+        var player = StateDispatcher.gameLoop.playerController.transform;
+        Assert.True(RunUntil(() => body.tk2dSpriteAnimator.CurrentClip?.name == "Dash", 600));
+        float toPlayer = Mathf.Sign(player.position.x - body.transform.position.x);
+        Assert.Equal(toPlayer, body.facing);
+        Assert.Equal(toPlayer, body.spriteGroup.transform.localScale.x);
+    }
+
+    [Fact]
+    public void HironSlipsWhereItStandsAfterReachingTheRightLimit()
+    {
+        Host.Boot("HironBossScene");
+        var body = Body("Hiron");
+        Assert.True(RunUntil(() => body.transform.position.x == 440f, 900));
+        Assert.True(RunUntil(() => body.tk2dSpriteAnimator.CurrentClip?.name == "GroundShot", 600));
+        Assert.Equal(440f, body.transform.position.x, 1);
+    }
+
+    [Fact]
     public void EternityKnightArmoursUpAfterElevenSecondsAndItsDefeatClearsTheArea()
     {
         Host.Boot("FinalArea");
@@ -191,7 +213,7 @@ public class BossesTests
         Assert.Equal(2f, body.life);
         Assert.False(peak.beamEndCap.activeSelf);
 
-        float full = attributes.hp, minX = 0f, maxX = 0f;
+        float full = attributes.hp, minX = 0f, maxX = 0f, originMinY = 420f;
         bool hurt = false;
         Assert.True(RunUntil(() =>
         {
@@ -200,11 +222,14 @@ public class BossesTests
             {
                 minX = Mathf.Min(minX, peak.beamEndCap.transform.position.x);
                 maxX = Mathf.Max(maxX, peak.beamEndCap.transform.position.x);
+                if (peak.beamBlast.GetPosition(0).x != -300f) originMinY = Mathf.Min(originMinY, peak.beamBlast.GetPosition(0).y);
             }
             return peak.beamBlast.GetPosition(0).x == -300f;
         }, 900));
         Assert.InRange(maxX, 590f, 600f);
         Assert.True(minX < -110f);
+        // Clearing slides the origin along the beam to its end (y 250), not towards the world origin.
+        Assert.Equal(250f, originMinY, 1);
         Assert.True(hurt);
         Run(2);
         Assert.Equal(450f, body.gravity);

@@ -131,6 +131,7 @@ namespace BirdroStates{
 			state = "m";
 			timer = 0;
 			times = 0;
+			currentDive = 0;
 			arcadeBody.velocity.x = 0.0f;
 			arcadeBody.gravity = 0.0f;
 			arcadeBody.noCollideTilemap = true;
@@ -227,7 +228,7 @@ namespace BirdroStates{
 		}
 
 		public void Exit(){
-
+			arcadeBody.noCollideTilemap = false;
 		}
 
 		public bool IsDone(){
@@ -257,7 +258,7 @@ namespace BirdroStates{
 				t_pos = Vector3.MoveTowards(t_pos, logic.stageLocations.centerUnleash.position, StateDispatcher.timeStep * logic.featherTossMoveSpeed);
 				if(Vector3.Distance(t_pos, logic.stageLocations.centerUnleash.position) < 10){
 					state = "wait";
-					timer = StateDispatcher.fixedElapsedTime;
+					timer = 0;
 					t_pos = logic.stageLocations.centerUnleash.position;
 				}
 
@@ -266,7 +267,7 @@ namespace BirdroStates{
 		}
 
 		public void Enter(){
-			timer = StateDispatcher.fixedElapsedTime;
+			timer = 0;
 			state = "m";
 			arcadeBody.velocity.x = 0.0f;
 

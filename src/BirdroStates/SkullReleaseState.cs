@@ -52,9 +52,8 @@ namespace BirdroStates
 					{
 						float angle = 0;
 						Vector3 dir = Vector3.zero;
-						// Random.Range(0f,1f) can return 1, which would make this index equal to
-						// Length; the float range is inclusive at both ends.
-						float incr = angleIncrements[Mathf.FloorToInt(UnityEngine.Random.Range(0f,1f) * angleIncrements.Length)];
+						// The int range excludes Length, so every index is in the array.
+						float incr = angleIncrements[UnityEngine.Random.Range(0, angleIncrements.Length)];
 						// The angle is raised before use, so the first shot is at incr, not 0.
 						// With 34, shots go at 34, 68 ... 374, ending past 360.
 						while (angle < 360)
@@ -65,6 +64,7 @@ namespace BirdroStates
 							LinearProjectile lp = UnityEngine.Object.Instantiate(logic.feather, arcadeBody.transform.position, Quaternion.identity);
 							lp.gameObject.SetActive(true);
 							lp.speed = 1;
+							lp.Launch(arcadeBody.transform.position, dir * logic.skullSpeed);
 
 							state = "despas";
 							times++;
@@ -86,7 +86,7 @@ namespace BirdroStates
 		}
 		public void Exit()
 		{
-
+			arcadeBody.noCollideTilemap = false;
 		}
 
 		public bool IsDone()
