@@ -22,7 +22,7 @@ public class CollisionSolver {
 		// Samples four heights along each side, clamped 30% in from top and bottom so floors and
 		// ceilings are not read as walls.
 		int width = 4;
-		float step = collisionBox.size.x/width;
+		float step = collisionBox.size.y/width;
 		float sidesDelta = collisionBox.size.y * 0.3f;
 		float xDelta = velocity.x * timeStep;
 
@@ -176,7 +176,7 @@ public class CollisionSolver {
 		Rect tileWorldPos = new Rect();
 
 		int width = 4;
-		float step = collisionBox.size.x/width;
+		float step = collisionBox.size.y/width;
 		float sidesDelta = collisionBox.size.y * 0.3f;
 		float xDelta = velocity.x * timeStep;
 

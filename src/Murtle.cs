@@ -83,6 +83,7 @@ public class Murtle : MonoBehaviour
             }
             else
             {
+                arcadeBody.velocity.x = 0;
                 arcadeBody.tk2dSpriteAnimator.Play(walkAnime);
                 return;
             }

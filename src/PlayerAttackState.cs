@@ -74,7 +74,7 @@ public class PlayerAttackState : PlayerState, IPlayerState {
             }
             else {
                 if( StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("glidepunch") || StateDispatcher.usableItemProvider.HasItem("punchslide") ) {
-                    ApplyGravity( 0.5f );
+                    ApplyGravity( 0.25f );
                 }
                 else {
                    ApplyGravity( 0.5f );

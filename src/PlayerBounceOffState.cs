@@ -34,6 +34,7 @@ public class PlayerBounceOffState : PlayerState, IPlayerState {
 
         if( isGrounded ) {
             playerController.ToGroundState();
+            return;
         }
         
         // When a wall grab succeeds, the wall logic owns the frame and the rest of this step is

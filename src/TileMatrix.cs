@@ -29,13 +29,13 @@ public class CharTileMatrix
         matrix = copyBase;
     }
 
-    public static TileMatrix Zero(int width, int height)
+    public static CharTileMatrix Zero(int width, int height)
     {
-        TileMatrix m = new TileMatrix(width, height);
+        CharTileMatrix m = new CharTileMatrix(width, height);
         int l = m.matrix.Length;
         for (int i = 0; i < l; i++)
         {
-            m.SetTile(0, i);
+            m.SetTile('\0', i);
         }
         return m;
     }
