@@ -170,7 +170,7 @@ public class AttributeProvider
         attributes[SPIRIT_PUNCH].currentProgression = 0;
         attributes[JUMP_CHARGES].runtTimeValue = 2;
         attributes[JUMP_CHARGES].currentProgression = 0;
-        attributes[CASH].runtTimeValue = 9363636f;
+        attributes[CASH].runtTimeValue = 0;
         attributes[LIVES].runtTimeValue = 2;
         attributes[TOTAL_CASH].runtTimeValue = 0;
         attributes[CASH_LIFE].runtTimeValue = 0;

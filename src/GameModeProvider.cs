@@ -125,13 +125,11 @@ public class GameModeProvider {
         currentStage = 0; 
         string nextArea = "Mobile_GameOverScene";
         sceneLoader.LoadScene( nextArea );
-        SceneManager.LoadScene( nextArea );
     }
 
     public void ToUpgradeShop() {
         string nextArea = "UpgradeShop";
         sceneLoader.LoadScene( nextArea );
-        SceneManager.LoadScene( nextArea );
     }
 
     public void MoveToNextStage() {

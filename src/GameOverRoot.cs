@@ -67,7 +67,7 @@ public class GameOverRoot : MonoBehaviour
         // Splits total seconds into mm:ss. For example, 125 gives minutes 2 and seconds 5, shown
         // as "02:05".
         float minutes = Mathf.Floor(hsm.totalTime / 60);
-        float seconds = (hsm.totalTime / 60 - minutes) * 60;
+        float seconds = Mathf.Floor(hsm.totalTime - minutes * 60);
         totalTime.text = minutes.ToString("00") + ":" + seconds.ToString("00");
 
         StartCoroutine(CounterUp());

@@ -114,6 +114,7 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 
 	void Reset() {
 		gameObject.SetActive(true);
+		arcadeBody.spriteGroup.gameObject.SetActive(true);
 		timeBeforePickUp = Time.time;
 		delayTimer = StateDispatcher.fixedElapsedTime;
 		// With useCurrent the assigned itemKey is kept; otherwise a key is rolled from drop chart

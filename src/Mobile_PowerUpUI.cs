@@ -40,7 +40,7 @@ public class Mobile_PowerUpUI : MonoBehaviour
     {
         get 
         { 
-            return 9363636;
+            return StateDispatcher.playerUpgradeProvider.attributeProvider.Cash;
         }
     }
 

@@ -41,7 +41,7 @@ public class Mobile_VendingMachineUI : MonoBehaviour
     {
         get 
         {  
-            return 9363636;
+            return StateDispatcher.playerUpgradeProvider.attributeProvider.Cash;
         }
     }
 
@@ -158,6 +158,10 @@ public class Mobile_VendingMachineUI : MonoBehaviour
             }
         }
 
+        // Removed first, so opening the shop again does not add them twice.
+        buyButtons[0].buttonAdapter.onUp.RemoveListener(FirstItemSelected);
+        buyButtons[1].buttonAdapter.onUp.RemoveListener(SecondItemSelected);
+        buyButtons[2].buttonAdapter.onUp.RemoveListener(ThirdItemSelected);
         buyButtons[0].buttonAdapter.onUp.AddListener(FirstItemSelected);
         buyButtons[1].buttonAdapter.onUp.AddListener(SecondItemSelected);
         buyButtons[2].buttonAdapter.onUp.AddListener(ThirdItemSelected);

@@ -77,8 +77,8 @@ public class PowerUpProvider
     }
 
     /// <summary>
-    /// The first random index is never used. The pick comes from the first five uncollected entries
-    /// only, and throws if fewer than five remain.
+    /// The first random index is never used. The pick comes from all uncollected entries; with none
+    /// left nothing is granted.
     /// </summary>
     public void GetRandomUpgrade()
     {
@@ -91,7 +91,10 @@ public class PowerUpProvider
                 uncollected.Add(item.Key);
             }
         }
-        GetPowerUp(uncollected[Mathf.FloorToInt(UnityEngine.Random.Range(0f, 1f) *5)]);
+        if (uncollected.Count > 0)
+        {
+            GetPowerUp(uncollected[UnityEngine.Random.Range(0, uncollected.Count)]);
+        }
     }
 
     /// <summary>
@@ -150,17 +153,17 @@ public class PowerUpProvider
         // than four distinct names have a weight, an empty table makes table[0] throw.
         string[] unlockPowers = new string[4];
 
-        // Random.Range(0f,1f) can return 1, which makes idx equal to Count and out of range.
-        var idx = Mathf.FloorToInt(UnityEngine.Random.Range(0f, 1f) * table.Count);
+        // The integer Range excludes its maximum, so idx stays below Count.
+        var idx = UnityEngine.Random.Range(0, table.Count);
         unlockPowers[0] = table[idx];
         table.RemoveAll(item => item == unlockPowers[0]);
-        idx = Mathf.FloorToInt(UnityEngine.Random.Range(0f, 1f) * table.Count);
+        idx = UnityEngine.Random.Range(0, table.Count);
         unlockPowers[1] = table[idx];
         table.RemoveAll(item => item == unlockPowers[1]);
-        idx = Mathf.FloorToInt(UnityEngine.Random.Range(0f, 1f) * table.Count);
+        idx = UnityEngine.Random.Range(0, table.Count);
         unlockPowers[2] = table[idx];
         table.RemoveAll(item => item == unlockPowers[2]);
-        idx = Mathf.FloorToInt(UnityEngine.Random.Range(0f, 1f) * table.Count);
+        idx = UnityEngine.Random.Range(0, table.Count);
         unlockPowers[3] = table[idx];
         table.RemoveAll(item => item == unlockPowers[3]);
 

@@ -37,7 +37,7 @@ public class PowerUpUI : MonoBehaviour
     {
         get
         {
-            return 9363636.0f;
+            return StateDispatcher.playerUpgradeProvider.attributeProvider.Cash;
         }
     }
     

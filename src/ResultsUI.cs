@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 using InControl;
 
 /// <summary>
-/// End-of-run tally: shows bonus categories rounded up, then after a delay lets the player bank
-/// skill points and restart.
+/// End-of-run tally: shows bonus categories rounded up and banks the skill total, then after a
+/// delay lets the player restart.
 /// </summary>
 public class ResultsUI : MonoBehaviour
 {
@@ -37,9 +37,6 @@ public class ResultsUI : MonoBehaviour
             
             if (playerActions.Jump.WasPressed || playerActions.Fire.WasPressed)
             {
-                // Adds the unrounded SKILL_TOTAL, not the Ceil'd value on screen; e.g. 12.4 is
-                // shown as 13 but 12.4 is added.
-                StateDispatcher.playerUpgradeProvider.attributeProvider.IncreaseRValue("skillpoints", StateDispatcher.resultsProvider.scoreCategories["SKILL_TOTAL"]);
                 StateDispatcher.RestartGame();
             }
         }

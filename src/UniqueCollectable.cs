@@ -82,6 +82,7 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 		arcadeBody.velocity.x = 0;	arcadeBody.velocity.y = 0;
 		arcadeBody.ResetTouchContacts();
 		gameObject.SetActive(true);
+		arcadeBody.spriteGroup.gameObject.SetActive(true);
 		dead = false;
 		delay = StateDispatcher.fixedElapsedTime;
 		// Integer Random.Range excludes the max: x speed is 50–179 with a random sign, y is

@@ -199,8 +199,7 @@ public class UsableItemProvider
 
         }
 
-        // Random.Range with floats can return 1, which would index past the end of the list.
-        return _temp[ Mathf.FloorToInt( UnityEngine.Random.Range(0f,1f) * _temp.Count)];
+        return _temp[ UnityEngine.Random.Range(0, _temp.Count)];
     }
 
     public string GetRandomActionItem()

@@ -39,7 +39,7 @@ public class VendingMachineUI : MonoBehaviour
 	{
 		get
 		{
-			return 9363636;
+			return StateDispatcher.playerUpgradeProvider.attributeProvider.Cash;
 		}
 	}
 

@@ -40,7 +40,7 @@ public class VendingProvider
         vri.name = HP_UPGRADE;
         vri.description = "+1 Max Hp";
         vri.cost = 7000;
-        vri.purchaseCallback = PurchaseProcessor;
+        vri.purchaseCallback = MaxHpProcessor;
         res.items.Add(vri);
         return res;
     }

@@ -7,11 +7,12 @@ using Xunit;
 
 public class ItemsTests
 {
-    const float StartCash = 9363636f;
+    const float PickupCash = 8000f; // the room's cash pickup: 80, credited times the cash multiplier
     static PlayerController Player => Object.FindObjectOfType<PlayerController>();
     static AttributeProvider Attrs => StateDispatcher.playerUpgradeProvider.attributeProvider;
     static UsableItemProvider ItemsProvider => StateDispatcher.usableItemProvider;
     static T[] Active<T>() where T : Component => Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+    static UniqueCollectable[] Dropped() => Active<UniqueCollectable>().Where(u => u.owner.uniqueId != "placed").ToArray(); // not the room's pickups
     static ArcadeBody Dummy(int column) => Active<ArcadeBody>().FirstOrDefault(b => b.name == "Dummy" && Mathf.Abs(b.transform.position.x - Items.At(column).x) < 12);
 
     /// <summary>Presses a key for `hold` frames (play reads keys before each fixed step; two frames always hold one), then releases it.</summary>
@@ -44,14 +45,14 @@ public class ItemsTests
         Boot();
         Tap(KeyCode.X, 3, 10);
         Assert.DoesNotContain(Active<ArcadeBody>(), b => b.name == "Crate(Clone)");
-        var loot = Active<UniqueCollectable>().Where(u => u.key != AttributeProvider.LIVES).ToArray();
+        var loot = Dropped();
         Assert.True(loot.Length >= 4);
         Assert.All(loot, l => Assert.True(l.GetComponent<ArcadeBody>().velocity.y > 0));
         Host.Run(80);
         WalkTo(130f);
-        Assert.True(Attrs.GetRuntimeValue(AttributeProvider.CASH) > StartCash);
+        Assert.True(Attrs.GetRuntimeValue(AttributeProvider.CASH) > PickupCash);
         Host.Run(200);
-        Assert.DoesNotContain(Active<UniqueCollectable>(), u => u.key != AttributeProvider.LIVES);
+        Assert.Empty(Dropped());
     }
 
     [Fact]
@@ -82,7 +83,7 @@ public class ItemsTests
         Assert.Contains("text VendItemPrice: $" + offers[1].cost.ToString("000000"), Host.Dump());
         Tap(KeyCode.Return, 2, 2);
         Assert.True(offers[1].bought);
-        Assert.Equal(StartCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
+        Assert.Equal(PickupCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
         Assert.False(shop.gameObject.activeSelf);
         Assert.False(StateDispatcher.gameLoop.blockUpdate);
 
@@ -95,7 +96,7 @@ public class ItemsTests
         Assert.Contains("text VendItemName: No Item Selected", Host.Dump());
         Tap(KeyCode.Return, 2, 2);
         Assert.True(shop.gameObject.activeSelf);
-        Assert.Equal(StartCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
+        Assert.Equal(PickupCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
         Tap(KeyCode.Backspace, 2, 2);
         Assert.False(shop.gameObject.activeSelf);
         Assert.False(StateDispatcher.gameLoop.blockUpdate);
@@ -115,7 +116,7 @@ public class ItemsTests
         Tap(KeyCode.DownArrow, 2, 2);
         Tap(KeyCode.Backspace, 2, 2);
         Assert.True(offers[1].bought);
-        Assert.Equal(StartCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
+        Assert.Equal(PickupCash - offers[1].cost, Attrs.GetRuntimeValue(AttributeProvider.CASH));
         Assert.False(shop.gameObject.activeSelf);
 
         Host.Run(10);
@@ -136,7 +137,7 @@ public class ItemsTests
         StateDispatcher.gameModeProvider.currentStage = 3; // a boss stage: no drop rate, always an item
         StateDispatcher.DropLoot(Items.At(6), 5, shift);
         Assert.Equal(gems, Active<UniqueCollectable>().Count(u => u.key == "gems"));
-        Assert.Equal(cash, Active<UniqueCollectable>().Count(u => u.key == "cash"));
+        Assert.Equal(cash, Dropped().Count(u => u.key == "cash"));
         Assert.Single(Active<ItemCollectable>().Where(i => !i.useCurrent));
     }
 
@@ -165,6 +166,24 @@ public class ItemsTests
         Assert.True(blinked);
         Host.Run(40);
         Assert.False(gem.gameObject.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void LootThatVanishedMidBlinkIsSeenWhenDroppedAgain(bool item)
+    {
+        Boot();
+        StateDispatcher.gameModeProvider.currentStage = 3; // a boss stage: an item always drops
+        System.Action drop = () => { if (item) StateDispatcher.DropLoot(Items.At(25), 0, 0f); else StateDispatcher.DropGemLoot(Items.At(25), 1); };
+        drop();
+        Component loot = item ? Active<ItemCollectable>().Single(i => !i.useCurrent) : Active<UniqueCollectable>().Single(u => u.key == "gems");
+        var sprite = loot.GetComponent<ArcadeBody>().spriteGroup;
+        for (int i = 0; i < 400 && loot.gameObject.activeSelf; i++) Host.Run(1);
+        Assert.False(sprite.activeSelf);
+        drop();
+        Assert.True(loot.gameObject.activeSelf);
+        Assert.True(sprite.activeSelf);
     }
 
     [Theory]
@@ -306,13 +325,20 @@ public class ItemsTests
     {
         Boot();
         var vp = new VendingProvider();
+        Attrs.SetIn(AttributeProvider.CASH, 20000f);
         Attrs.SetIn(AttributeProvider.HP, 2f);
         vp.MedicalProcessor(new VendRequestItem("HpRecover") { cost = 4500 });
         Assert.Equal(3f, Attrs.hp);
-        Assert.Equal(StartCash - 4500, Attrs.GetRuntimeValue(AttributeProvider.CASH));
+        Assert.Equal(20000f - 4500, Attrs.GetRuntimeValue(AttributeProvider.CASH));
         vp.MaxHpProcessor(new VendRequestItem("HairOil") { cost = 7000 });
         Assert.Equal(4f, Attrs.GetMaxValue(AttributeProvider.HP));
         Assert.Equal(4f, Attrs.hp);
+        // The dedicated hp upgrade shop's one offer raises max hp too.
+        var upgrade = vp.PromptHPUpgrade().items[0];
+        upgrade.purchaseCallback(upgrade);
+        Assert.Equal(5f, Attrs.GetMaxValue(AttributeProvider.HP));
+        Assert.Equal(5f, Attrs.hp);
+        Assert.Equal(20000f - 4500 - 7000 - 7000, Attrs.Cash);
     }
 
     // The three jobs in the area scene (FullAreaGenerator, seed 3: the player drops in right of a crate and the merchant).
@@ -351,11 +377,13 @@ public class ItemsTests
         Assert.Contains(Active<LinearProjectile>(), l => l.name.StartsWith("GiantPunch") && l.transform.position.x > Player.transform.position.x + 40);
     }
 
-    [Fact]
-    public void AreaMerchantSellsAnOffer()
+    [Theory]
+    [InlineData(80f, true)]
+    [InlineData(0f, false)]
+    public void AreaMerchantSellsAnOfferOnlyForCashThatCoversIt(float credit, bool bought)
     {
         BootArea();
-        Attrs.SetIn(AttributeProvider.CASH, StartCash); // what a new run starts with
+        if (credit > 0) Attrs.Cash = credit; // as a taken cash pickup credits it: 8000, enough for any offer
         Host.Press(KeyCode.LeftArrow);
         for (int i = 0; i < 200 && Player.transform.position.x > 285; i++) Host.Run(1);
         Host.Release(KeyCode.LeftArrow);
@@ -364,9 +392,11 @@ public class ItemsTests
         Assert.True(StateDispatcher.gameLoop.blockUpdate);
         var offer = shop.vendingMachine.vr.items[1];
         Tap(KeyCode.RightArrow, 2, 2);
+        Assert.Contains("text VendItemPrice: $" + offer.cost.ToString("000000"), Host.Dump());
+        Assert.Equal(bought ? Color.green : Color.red, shop.itemPrice.color);
         Tap(KeyCode.Return, 2, 2);
-        Assert.True(offer.bought);
-        Assert.Equal(StartCash - offer.cost, Attrs.Cash);
-        Assert.False(StateDispatcher.gameLoop.blockUpdate);
+        Assert.Equal(bought, offer.bought);
+        Assert.Equal(bought ? credit * 100f - offer.cost : 0f, Attrs.Cash);
+        Assert.Equal(!bought, StateDispatcher.gameLoop.blockUpdate);
     }
 }

@@ -183,6 +183,15 @@ public class ScreensTests
     }
 
     [Fact]
+    public void RandomUpgradesGrantEveryPowerUpOnce()
+    {
+        Host.Boot("ScreensRoom");
+        var powers = StateDispatcher.playerUpgradeProvider.powerUpsProvider;
+        for (int i = 0; i <= powers.powerups.Count; i++) powers.GetRandomUpgrade();
+        Assert.Equal(powers.powerups.Count, powers.GetPowersListMain().Count);
+    }
+
+    [Fact]
     public void DesktopPowerUpPickWrapsAndBackBuys()
     {
         Host.Boot("PowerUpScene");
@@ -228,6 +237,7 @@ public class ScreensTests
         Host.Boot("ScreensRoom");
         Host.Run(2);
         Attrs.SetIn(AttributeProvider.LIVES, 0);
+        Attrs.SetIn(AttributeProvider.CASH, 250);
         Attrs.IncreaseRValue(AttributeProvider.TOTAL_CASH, 250);
         for (int i = 0; i < 3; i++) StateDispatcher.gameLoop.AddToEnemyToll();
         StateDispatcher.GameOver();
@@ -243,9 +253,23 @@ public class ScreensTests
             Assert.Contains("text " + line, dump);
         Tap(KeyCode.Z);
         Assert.Equal("Mobile_AreaAnnouncer", Scene);
+        Assert.Equal(0f, Attrs.Cash);
         SceneManager.LoadScene("ScreensRoom");
         Host.Run(2);
         Assert.Equal(0, Hsm.enemyToll);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void GameOverAndTheUpgradeShopAreLoadedOnce(bool shop)
+    {
+        Host.Boot("ScreensRoom");
+        Host.Run(2);
+        var loads = (System.Collections.IList)typeof(Engine).GetField("loads", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Attrs.SetIn(AttributeProvider.LIVES, 0);
+        if (shop) StateDispatcher.gameModeProvider.ToUpgradeShop(); else StateDispatcher.GameOver();
+        Assert.Equal(1, loads.Count);
     }
 
     [Fact]
@@ -263,12 +287,13 @@ public class ScreensTests
         Host.Boot("HallAnnouncer");
         StateDispatcher.resultsProvider.AddCashBonus(40);
         StateDispatcher.resultsProvider.AddRegularBonus(7);
+        float banked = Attrs.SkillPoints;
         SceneManager.LoadScene("Results");
         Host.Run(2);
         float total = StateDispatcher.resultsProvider.scoreCategories[ResultsProvider.SKILL_TOTAL];
         Assert.InRange(total, 107f * 1.1f, 107f * 1.4f);
         Assert.Contains("text ResultsNumbers: 0\\n7\\n100\\n \\n \\n \\n" + Mathf.Ceil(total), Host.Dump());
-        float banked = Attrs.SkillPoints;
+        Assert.Equal(banked + Mathf.Ceil(total), Attrs.SkillPoints);
         Tap(KeyCode.Z);
         Assert.Equal("Results", Scene);
         Assert.DoesNotContain("PressContinue", Host.Dump());
@@ -276,7 +301,7 @@ public class ScreensTests
         Assert.Contains("text PressContinue:", Host.Dump());
         Tap(KeyCode.X);
         Host.Run(1);
-        Assert.Equal(banked + total, Attrs.SkillPoints, 3);
+        Assert.Equal(banked + Mathf.Ceil(total), Attrs.SkillPoints);
         Assert.Equal("Mobile_AreaAnnouncer", Scene);
     }
 

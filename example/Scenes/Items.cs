@@ -5,14 +5,14 @@ using UnityEngine;
 namespace Example.Scenes
 {
     /// <summary>
-    /// Room_Items, left to right: the player (column 3), a crate, the merchant, an item pickup (giant punch), an
-    /// extra-life pickup, a dummy, an item pickup (fast move) and a second dummy. The room starts a fresh run first
-    /// (the providers soft reset, stage 0), as the title screen does.
+    /// Room_Items, left to right: the player (column 3), a crate, a cash pickup (8000: enough for any offer), the
+    /// merchant, an item pickup (giant punch), an extra-life pickup, a dummy, an item pickup (fast move) and a second
+    /// dummy. The room starts a fresh run first (the providers soft reset, stage 0: no cash), as the title screen does.
     /// </summary>
     public static class Items
     {
         public static readonly string[] Areas = { "NegaJail", "Aviary", "Hell", "UltraLight" };
-        public const int Crate = 5, Merchant = 9, GiantPunch = 13, ExtraLife = 16, Dummy1 = 20, FastMove = 28, Dummy2 = 33;
+        public const int Crate = 5, Cash = 7, Merchant = 9, GiantPunch = 13, ExtraLife = 16, Dummy1 = 20, FastMove = 28, Dummy2 = 33;
 
         /// <summary>Tile column c's centre, one row above the floor.</summary>
         public static Vector3 At(int column) => new Vector3(column * 16 + 8, 24f);
@@ -34,13 +34,10 @@ namespace Example.Scenes
             NewRun();
             Play.Room(40);
             Object.Instantiate(Resources.Load<GameObject>("BreakBoxes/Crate"), At(Crate), Quaternion.identity);
+            PlacedLoot("cash", 80f, At(Cash));
             Object.Instantiate(Resources.Load<GameObject>("Enemies/NegaJail/VendingMachine"), At(Merchant), Quaternion.identity);
             PlacedItem(UsableItemProvider.GIANT_PUNCH, At(GiantPunch));
-            var life = Object.Instantiate(Resources.Load<UniqueCollectable>(StateDispatcher.CASH_PREFAB), At(ExtraLife), Quaternion.identity);
-            life.key = AttributeProvider.LIVES;
-            life.float_variable = 1f;
-            life.disappearTime = 600f;
-            life.SetOwner(new SpawnEmployee("placed", life));
+            PlacedLoot(AttributeProvider.LIVES, 1f, At(ExtraLife));
             Dummy(At(Dummy1));
             PlacedItem(UsableItemProvider.FAST_MOVE, At(FastMove));
             Dummy(At(Dummy2));
@@ -73,6 +70,16 @@ namespace Example.Scenes
         {
             StateDispatcher.Init();
             StateDispatcher.ResetSystems();
+        }
+
+        /// <summary>A loot pickup set in the room (cash is credited times the cash multiplier, 100): it stays until taken.</summary>
+        static void PlacedLoot(string key, float value, Vector3 pos)
+        {
+            var loot = Object.Instantiate(Resources.Load<UniqueCollectable>(StateDispatcher.CASH_PREFAB), pos, Quaternion.identity);
+            loot.key = key;
+            loot.float_variable = value;
+            loot.disappearTime = 600f;
+            loot.SetOwner(new SpawnEmployee("placed", loot));
         }
 
         /// <summary>An item pickup set in the room: it keeps its key (useCurrent) and stays until taken.</summary>
