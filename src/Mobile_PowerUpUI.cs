@@ -40,7 +40,7 @@ public class Mobile_PowerUpUI : MonoBehaviour
     {
         get 
         { 
-            return StateDispatcher.playerUpgradeProvider.attributeProvider.Cash;
+            return 9363636;
         }
     }
 

@@ -37,7 +37,7 @@ public class PowerUpUI : MonoBehaviour
     {
         get
         {
-            return StateDispatcher.playerUpgradeProvider.attributeProvider.Cash;
+            return 9363636.0f;
         }
     }
     

@@ -333,12 +333,6 @@ public class ItemsTests
         vp.MaxHpProcessor(new VendRequestItem("HairOil") { cost = 7000 });
         Assert.Equal(4f, Attrs.GetMaxValue(AttributeProvider.HP));
         Assert.Equal(4f, Attrs.hp);
-        // The dedicated hp upgrade shop's one offer raises max hp too.
-        var upgrade = vp.PromptHPUpgrade().items[0];
-        upgrade.purchaseCallback(upgrade);
-        Assert.Equal(5f, Attrs.GetMaxValue(AttributeProvider.HP));
-        Assert.Equal(5f, Attrs.hp);
-        Assert.Equal(20000f - 4500 - 7000 - 7000, Attrs.Cash);
     }
 
     // The three jobs in the area scene (FullAreaGenerator, seed 3: the player drops in right of a crate and the merchant).

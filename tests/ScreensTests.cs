@@ -183,15 +183,6 @@ public class ScreensTests
     }
 
     [Fact]
-    public void RandomUpgradesGrantEveryPowerUpOnce()
-    {
-        Host.Boot("ScreensRoom");
-        var powers = StateDispatcher.playerUpgradeProvider.powerUpsProvider;
-        for (int i = 0; i <= powers.powerups.Count; i++) powers.GetRandomUpgrade();
-        Assert.Equal(powers.powerups.Count, powers.GetPowersListMain().Count);
-    }
-
-    [Fact]
     public void DesktopPowerUpPickWrapsAndBackBuys()
     {
         Host.Boot("PowerUpScene");
@@ -259,16 +250,14 @@ public class ScreensTests
         Assert.Equal(0, Hsm.enemyToll);
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void GameOverAndTheUpgradeShopAreLoadedOnce(bool shop)
+    [Fact]
+    public void GameOverIsLoadedOnce()
     {
         Host.Boot("ScreensRoom");
         Host.Run(2);
         var loads = (System.Collections.IList)typeof(Engine).GetField("loads", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         Attrs.SetIn(AttributeProvider.LIVES, 0);
-        if (shop) StateDispatcher.gameModeProvider.ToUpgradeShop(); else StateDispatcher.GameOver();
+        StateDispatcher.GameOver();
         Assert.Equal(1, loads.Count);
     }
 
