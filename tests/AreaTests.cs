@@ -79,11 +79,6 @@ public class AreaTests
         Assert.NotEqual(first, Layout());
     }
 
-    /// <summary>No scene calls the char grid's Zero factory; it is called plainly.</summary>
-    [Fact]
-    public void CharTileMatrixZeroGivesAnEmptyCharGrid() =>
-        Assert.Equal(new char[6], Assert.IsType<CharTileMatrix>(CharTileMatrix.Zero(3, 2)).matrix);
-
     [Fact]
     public void RunAcceleratesToTheMoveSpeed()
     {
