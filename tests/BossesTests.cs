@@ -1,8 +1,6 @@
 // Tests of the boss scenes and the final area, run through the example's setups (example/Scenes/Bosses.cs).
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,8 +14,7 @@ public class BossesTests
     /// <summary>The scene load the game asked for: pending in the engine, or done when that scene has a setup.</summary>
     static bool LoadAsked(string scene)
     {
-        var loads = (IEnumerable)typeof(Engine).GetField("loads", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        return SceneManager.GetActiveScene().name == scene || loads.Cast<object>().Any(l => l.ToString().StartsWith("(" + scene + ","));
+        return SceneManager.GetActiveScene().name == scene || Setup.PendingLoads.Cast<object>().Any(l => l.ToString().StartsWith("(" + scene + ","));
     }
 
     /// <summary>Runs frames until done; the player's hp is kept full, so a lost life never loads another scene.</summary>

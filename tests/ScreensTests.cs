@@ -255,10 +255,9 @@ public class ScreensTests
     {
         Host.Boot("ScreensRoom");
         Host.Run(2);
-        var loads = (System.Collections.IList)typeof(Engine).GetField("loads", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         Attrs.SetIn(AttributeProvider.LIVES, 0);
         StateDispatcher.GameOver();
-        Assert.Equal(1, loads.Count);
+        Assert.Equal(1, Setup.PendingLoads.Count);
     }
 
     [Fact]
