@@ -728,8 +728,8 @@ public class PlayerController : MonoBehaviour
                 //Collect this collectable
                 else if(arcadeBodies[i].CompareTag("Collectable"))
                 {
-                    ICollect collectableIt = arcadeBodies[i].GetComponent<ICollect>();
-                    collectableIt.Collect();
+                    ICollect collectable = arcadeBodies[i].GetComponent<ICollect>();
+                    collectable.Collect();
                 }     
                 else if(arcadeBodies[i].CompareTag("Passable") || 
                 arcadeBodies[i].CompareTag("Merchant"))
@@ -749,15 +749,15 @@ public class PlayerController : MonoBehaviour
     }
 
     //Punch collision is for finding all of the collisions for
-    private bool HandlePunchCollisions(out ArcadeBody[] bods)
+    private bool HandlePunchCollisions(out ArcadeBody[] bodies)
     {
-        bool flag = false;
+        bool hitSomething = false;
         //check the punch list to see if there are 
-        if (StateDispatcher.gameLoop.CollideWithObjects(punchCollisionBox, out bods))
+        if (StateDispatcher.gameLoop.CollideWithObjects(punchCollisionBox, out bodies))
         {
-            for (int i = 0; i < bods.Length; i++)
+            for (int i = 0; i < bodies.Length; i++)
             {
-                if (bods[i].CompareTag("Exit"))
+                if (bodies[i].CompareTag("Exit"))
                 {
                    // Hitting an exit clears the area and kills all tweens before the teleport
                    // animation plays.
@@ -768,50 +768,50 @@ public class PlayerController : MonoBehaviour
 
                    StateDispatcher.audioManager.PlayOneShot("Teleport");
 
-                    bods[i].tk2dSpriteAnimator.Play("TeleportDie");
+                    bodies[i].tk2dSpriteAnimator.Play("TeleportDie");
                     break;
                 }
-                else if (bods[i].CompareTag("Merchant"))
+                else if (bodies[i].CompareTag("Merchant"))
                 {
-                    INonPlayerCharacter ikeeper = bods[i].GetComponent<INonPlayerCharacter>();
+                    INonPlayerCharacter merchant = bodies[i].GetComponent<INonPlayerCharacter>();
                     Debug.Log("Talk to vending Machine");
-                    ikeeper.StartConversation();
-                    flag = true;
+                    merchant.StartConversation();
+                    hitSomething = true;
                 }
-                else if (bods[i].CompareTag("Collectable"))
+                else if (bodies[i].CompareTag("Collectable"))
                 {
                     // With an item held and the swap_punch power-up, punching a collectable clones
                     // it; otherwise it is knocked away at random.
                     if (StateDispatcher.usableItemProvider.HasItem() 
                     && StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("swap_punch"))
                     {
-                        ItemCollectable itC = bods[i].GetComponent<ItemCollectable>();
-                        if (itC != null)
+                        ItemCollectable itemCollectable = bodies[i].GetComponent<ItemCollectable>();
+                        if (itemCollectable != null)
                         {
-                            itC.CloneInto();
+                            itemCollectable.CloneInto();
                         }
                     }
                     else
                     {
-                        ItemCollectable itC = bods[i].GetComponent<ItemCollectable>();
-                        if (itC != null)
+                        ItemCollectable itemCollectable = bodies[i].GetComponent<ItemCollectable>();
+                        if (itemCollectable != null)
                         {
-                            itC.LaunchRandom();
+                            itemCollectable.LaunchRandom();
                         }
                     }
                 }
-                else if (bods[i].unkillable || bods[i].invincible)
+                else if (bodies[i].unkillable || bodies[i].invincible)
                 {
                     continue;
                 }
                 else
                 {
-                    HurtWithPunch(bods[i]);
-                    flag = true;
+                    HurtWithPunch(bodies[i]);
+                    hitSomething = true;
                 }
             }
         }
-        return flag;
+        return hitSomething;
     }
     
     //Project taking damage to another ArcadeBody
