@@ -869,7 +869,7 @@ public class PlayerController : MonoBehaviour
             damageTaken = -1f;
         }
 
-        bool spikeResitance = false;
+        bool spikeResistance = false;
         bool isSpike = false;
 
 
@@ -884,21 +884,21 @@ public class PlayerController : MonoBehaviour
             {
                 return;
             }
-            float resitance = attributeProvider.GetMaxValue("spikeresitance");
-            float takeDam = 1f;
+            float resistance = attributeProvider.GetMaxValue("spikeresitance");
+            float spikeDamage = 1f;
             // Spike resistance of 0 deals damage equal to current hp, a lethal hit; resistance 1
             // leaves the player at 1 hp; higher values keep damage at 1.
-            if(Mathf.FloorToInt(resitance) == 0)
+            if(Mathf.FloorToInt(resistance) == 0)
             {
-                takeDam = StateDispatcher.playerUpgradeProvider.attributeProvider.GetRuntimeValue("hp"); 
+                spikeDamage = StateDispatcher.playerUpgradeProvider.attributeProvider.GetRuntimeValue("hp"); 
             }
-            else if( Mathf.FloorToInt(resitance) == 1)
+            else if( Mathf.FloorToInt(resistance) == 1)
             {
-                takeDam = StateDispatcher.playerUpgradeProvider.attributeProvider.GetRuntimeValue("hp") - 1f; 
-                spikeResitance = true;
+                spikeDamage = StateDispatcher.playerUpgradeProvider.attributeProvider.GetRuntimeValue("hp") - 1f; 
+                spikeResistance = true;
             }
 
-            damageTaken = -takeDam;
+            damageTaken = -spikeDamage;
             isSpike = true;
         }
   
@@ -907,7 +907,7 @@ public class PlayerController : MonoBehaviour
         // make it free, normal hits cost 1, spikes cost one less.
         if (StateDispatcher.usableItemProvider.HasItem())
         {
-            if(StateDispatcher.usableItemProvider.HasItem("escapedoll") || spikeResitance)
+            if(StateDispatcher.usableItemProvider.HasItem("escapedoll") || spikeResistance)
             {
                 damageTaken = 0f;
             }
@@ -1048,13 +1048,13 @@ public class PlayerController : MonoBehaviour
     {
         if(typeDamage == 0) //Stomp heirarchy
         {
-            float max = attributeProvider.GetMaxValue("stomppower");
+            float damage = attributeProvider.GetMaxValue("stomppower");
             if(!arcadeBody.CompareTag("Boss") && StateDispatcher.usableItemProvider.HasItem("onestomp"))
             {
                 // onestomp raises stomp damage to 4 against all non-boss enemies.
-                max = 4f;
+                damage = 4f;
             }
-            arcadeBody.TakeDamage(max);
+            arcadeBody.TakeDamage(damage);
             Vector3 forcePush;
             forcePush = new Vector3();
             forcePush.y = -2f;
@@ -1075,7 +1075,7 @@ public class PlayerController : MonoBehaviour
         }
         else if(typeDamage == 1) //Punch but not a projectile
         {
-            float max = attributeProvider.GetMaxValue("power");
+            float damage = attributeProvider.GetMaxValue("power");
             if(StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("ironfist"))
             {
                 DoScreenShake(.11f, 2.5f, 150);
@@ -1084,7 +1084,7 @@ public class PlayerController : MonoBehaviour
             {
                 DoScreenShake(.12f, 3f, 90);
             }
-            arcadeBody.TakeDamage(max);
+            arcadeBody.TakeDamage(damage);
             Vector3 forcePush;
             forcePush = new Vector3();
 
@@ -1104,7 +1104,7 @@ public class PlayerController : MonoBehaviour
         }
         else if(typeDamage == 2) //PunchProjectile
         {
-            float max = attributeProvider.GetMaxValue("weaponpower");
+            float damage = attributeProvider.GetMaxValue("weaponpower");
             // GetPunched is called only when the body would survive a 1 point hit.
             if(arcadeBody.life - 1 > 0)
             {
@@ -1119,20 +1119,20 @@ public class PlayerController : MonoBehaviour
             arcadeBody.velocity.x = facing;
             
             arcadeBody.MovePosition(arcadeBody.transform.position + forcePush);
-            arcadeBody.TakeDamage(max);
+            arcadeBody.TakeDamage(damage);
             StateDispatcher.gameLoop.DoShortPause(0.2f);
 
         }
-        else if(typeDamage == 3) //PunchProjectile
+        else if(typeDamage == 3) //Spirit punch projectile
         {
-            float max = attributeProvider.GetMaxValue("spiritpunch");
+            float damage = attributeProvider.GetMaxValue("spiritpunch");
 
             if(arcadeBody.life - 1 > 0)
             {
                 arcadeBody.GetPunched((int)facing);
             }
 
-            arcadeBody.TakeDamage(max);
+            arcadeBody.TakeDamage(damage);
             StateDispatcher.gameLoop.DoShortPause(0.03f);
         }
     }
