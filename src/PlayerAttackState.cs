@@ -136,7 +136,7 @@ public class PlayerAttackState : PlayerState, IPlayerState {
             }
             else if( fr.eventInfo == "spirit" ) {
                 if( StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("spiritpunch") ) {
-                    playerController.LauncSpiritProjectile( 400 );
+                    playerController.LaunchSpiritProjectile( 400 );
  
                     
                 }

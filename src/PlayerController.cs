@@ -43,7 +43,7 @@ public class PlayerController : MonoBehaviour
     public LinearProjectile giantPunch;
     public LinearProjectile swordSwipe;
     public LinearProjectile throwAxes;
-    private string uniqueSpId = "spiritPunch";
+    private string spiritPunchPoolId = "spiritPunch";
 
     //Da player state machine!
     private PlayerStateMachine playerStateMachine;
@@ -207,7 +207,7 @@ public class PlayerController : MonoBehaviour
         StateDispatcher.uiAdapter.UpdateAll();
 
         // Projectile pools are created once here: 2 spirit punches, 1 giant punch, 10 axes.
-        StateDispatcher.gameLoop.projectileFactory.MakeNewEmployee(uniqueSpId, 2, spiritPunch);
+        StateDispatcher.gameLoop.projectileFactory.MakeNewEmployee(spiritPunchPoolId, 2, spiritPunch);
         StateDispatcher.gameLoop.projectileFactory.MakeNewEmployee("giantpunch", 1, giantPunch);
         StateDispatcher.gameLoop.projectileFactory.MakeNewEmployee("throwaxes", 10, throwAxes);
     }
@@ -433,9 +433,9 @@ public class PlayerController : MonoBehaviour
         playerStateMachine.SwitchState(airDashState);
     }
 
-    public void ToUseItemState(string animationK  = "UseItem")
+    public void ToUseItemState(string animationName  = "UseItem")
     {
-        useItemState.useItemAnim = animationK;
+        useItemState.useItemAnim = animationName;
         playerStateMachine.SwitchState(useItemState);
     }
 
@@ -1139,10 +1139,10 @@ public class PlayerController : MonoBehaviour
 
 
     //Launch a spirit punch projectile in the facing direction
-    public void LauncSpiritProjectile(float speed = 200)
+    public void LaunchSpiritProjectile(float speed = 200)
     {
-        LinearProjectile spiritPunch = StateDispatcher.gameLoop.projectileFactory.GetNewGameObject<LinearProjectile>(uniqueSpId);
-        spiritPunch.Launch(spiritPunchLaunchSpot.position, new Vector2(facing, 0));
+        LinearProjectile projectile = StateDispatcher.gameLoop.projectileFactory.GetNewGameObject<LinearProjectile>(spiritPunchPoolId);
+        projectile.Launch(spiritPunchLaunchSpot.position, new Vector2(facing, 0));
     }
 
     //Renable controls from the player
