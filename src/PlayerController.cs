@@ -159,11 +159,9 @@ public class PlayerController : MonoBehaviour
     {
         get
         {
-            float rVal = attributeProvider.GetRuntimeValue("jumpCharges");
             // The runtime value is rounded up, so any fractional charge left, for example 0.2,
             // still counts as one jump.
-            int jumpCharges = Mathf.CeilToInt(rVal);
-            return jumpCharges;
+            return Mathf.CeilToInt(attributeProvider.GetRuntimeValue("jumpCharges"));
         }
     }
 
