@@ -20,7 +20,7 @@ public class PlayerGrabbingWallState : PlayerState, IPlayerState {
         grabbingWall = true;
 
         tkSpriteAnimator.Play("StartGrabWall");
-        tkSpriteAnimator.AnimationCompleted += OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted += OnAnimationDone;
 
         delayTimer = 0;
 
@@ -29,7 +29,7 @@ public class PlayerGrabbingWallState : PlayerState, IPlayerState {
 
     public void ExitState() {
         grabbingWall = false;
-        tkSpriteAnimator.AnimationCompleted -= OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted -= OnAnimationDone;
     }
 
     public void RunState() {
@@ -114,7 +114,7 @@ public class PlayerGrabbingWallState : PlayerState, IPlayerState {
         playerController.velocity.y = 0;
     }
 
-    public void OnAttackAnimDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
+    public void OnAnimationDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
         if( clip.name == "StartGrabWall" ) {
             tkSpriteAnimator.Play( "GrabbingWall" );
             beginFall = true;

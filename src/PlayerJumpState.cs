@@ -16,13 +16,13 @@ public class PlayerJumpState : PlayerState, IPlayerState {
         playerController.currentState = "JumpState";
         playerController.playerTweener.TweenSquishHorizontal();
 
-        tkSpriteAnimator.AnimationCompleted += OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted += OnAnimationDone;
 
         Jump();
     }
 
     public void ExitState() {
-        tkSpriteAnimator.AnimationCompleted -= OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted -= OnAnimationDone;
     }
 
     public void RunState() {
@@ -52,7 +52,7 @@ public class PlayerJumpState : PlayerState, IPlayerState {
         playerController.tkSpriteAnimator.Play( jumpStartAnimationName );
     }
 
-    public void OnAttackAnimDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
+    public void OnAnimationDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
         if( clip.name == "StartJump" || clip.name == "PunchJump" || clip.name == "WallJump"  || clip.name == "StompJump" ) {
             playerController.tkSpriteAnimator.Play( "Jump" );
         }

@@ -16,11 +16,11 @@ public class PlayerOnGroundState : PlayerState, IPlayerState {
         playerController.currentState = "OnGroundState";
         playerController.playerTweener.TweenSplatFloor();
         tkSpriteAnimator.Play( "Land" );
-        tkSpriteAnimator.AnimationCompleted += OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted += OnAnimationDone;
     }
 
     public void ExitState() {
-        tkSpriteAnimator.AnimationCompleted -= OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted -= OnAnimationDone;
     }
 
     public void RunState() {
@@ -55,7 +55,7 @@ public class PlayerOnGroundState : PlayerState, IPlayerState {
         playerController.AttemptJump();
     }
 
-    public void OnAttackAnimDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
+    public void OnAnimationDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
         if( clip.name == "Land" ) {
             outOfLand = true;
         }

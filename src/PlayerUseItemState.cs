@@ -12,11 +12,11 @@ public class PlayerUseItemState : PlayerState, IPlayerState {
 
     public void EnterState() {
         tkSpriteAnimator.Play( useItemAnim );
-        tkSpriteAnimator.AnimationCompleted += OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted += OnAnimationDone;
     }
 
     public void ExitState() {
-        tkSpriteAnimator.AnimationCompleted -= OnAttackAnimDone;
+        tkSpriteAnimator.AnimationCompleted -= OnAnimationDone;
     }
 
     public void RunState() {
@@ -24,7 +24,7 @@ public class PlayerUseItemState : PlayerState, IPlayerState {
         GetGroundAndApplyGravity();
     }
 
-    public void OnAttackAnimDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
+    public void OnAnimationDone( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip ) {
         if( clip.name != "AirDash" ) {
             playerController.ToGroundState();
         }
