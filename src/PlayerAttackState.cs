@@ -127,14 +127,14 @@ public class PlayerAttackState : PlayerState, IPlayerState {
     }
 
     public void HandleAnimationEvent( tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip, int frameNo ) {
-        tk2dSpriteAnimationFrame fr = clip.GetFrame( frameNo );
+        tk2dSpriteAnimationFrame frame = clip.GetFrame( frameNo );
         // Only the "hit" and "spirit" frame events are acted on; other event names are ignored.
-        if( fr.eventInfo != string.Empty ) {
-            if( fr.eventInfo == "hit" ) {
+        if( frame.eventInfo != string.Empty ) {
+            if( frame.eventInfo == "hit" ) {
                 playerController.checkHit = true;
                 StateDispatcher.audioManager.PlayOneShot( "Punch" );
             }
-            else if( fr.eventInfo == "spirit" ) {
+            else if( frame.eventInfo == "spirit" ) {
                 if( StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("spiritpunch") ) {
                     playerController.LaunchSpiritProjectile( 400 );
  

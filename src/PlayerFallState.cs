@@ -6,14 +6,14 @@ using UnityEngine;
 /// </summary>
 public class PlayerFallState : PlayerState, IPlayerState {
     private float timer;
-    private float detailTimer;
+    private float enterTime;
 
     public bool IsStateLocked() {
         return false;
     }
 
     public void EnterState() {
-        detailTimer = fixedElapsedTime;
+        enterTime = fixedElapsedTime;
         playerController.currentState = "FallState";
 
         if( playerController.jumpCharges > 0 ) {
@@ -32,13 +32,13 @@ public class PlayerFallState : PlayerState, IPlayerState {
 
     public void RunState() {
         // A step landing exactly on 0.032 falls through to the final branch.
-        if( fixedElapsedTime - detailTimer < 0.032f ) {
+        if( fixedElapsedTime - enterTime < 0.032f ) {
             playerController.velocity.y = 0;
             playerController.velocity.x *= 0.97f;
             playerController.TryAttack();
             playerController.AttemptJump();
         }
-        else if( fixedElapsedTime - detailTimer > 0.032f && fixedElapsedTime - detailTimer < 0.050f ) {
+        else if( fixedElapsedTime - enterTime > 0.032f && fixedElapsedTime - enterTime < 0.050f ) {
             playerController.velocity.y = -100;
             playerController.TryAttack();
             playerController.AttemptJump();

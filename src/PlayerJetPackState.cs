@@ -2,14 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Jet burst whose strength grows with the time since the last burst, reaching full after
-/// blastTimer seconds.
+/// rechargeTime seconds.
 /// </summary>
 public class PlayerJetPackState : PlayerState, IPlayerState {
     private float timer;
     private EffectsManager efm;
-    private float Uses;
+    private float burstStrength;
     private float lastTime;
-    private float blastTimer = 0.65f;
+    private float rechargeTime = 0.65f;
 
     public bool IsStateLocked() {
         return false;
@@ -24,13 +24,13 @@ public class PlayerJetPackState : PlayerState, IPlayerState {
 
         efm.SpawnMainExplosion( playerController.transform.position, "MainExplosion", 1 );
 
-        // Example: 0.325 seconds after the last burst gives Uses = 0.5, so a 1 unit lift and a
-        // speed of 100.
-        Uses = Mathf.Lerp( 0, 1, Mathf.Clamp( StateDispatcher.fixedElapsedTime - lastTime, 0, blastTimer ) / blastTimer );
+        // Example: 0.325 seconds after the last burst gives burstStrength = 0.5, so a 1 unit lift
+        // and a speed of 100.
+        burstStrength = Mathf.Lerp( 0, 1, Mathf.Clamp( StateDispatcher.fixedElapsedTime - lastTime, 0, rechargeTime ) / rechargeTime );
 
-        playerController.MovePosition( playerController.transform.position + Vector3.up * 2 * Uses );
+        playerController.MovePosition( playerController.transform.position + Vector3.up * 2 * burstStrength );
 
-        playerController.velocity.y = Uses * 200;
+        playerController.velocity.y = burstStrength * 200;
 
         lastTime = StateDispatcher.fixedElapsedTime;
     }
