@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerAttributeContainer
 {
-    private float _runttimeValue;
+    private float _runtimeValue;
     public float customMax;
 
     public float[] progression;
@@ -48,17 +48,17 @@ public class PlayerAttributeContainer
     {
         get
         {
-            return _runttimeValue;
+            return _runtimeValue;
         }
 
         set
         {
             if(!clampMax)
             {
-                _runttimeValue = value;
+                _runtimeValue = value;
             }
             else{
-                _runttimeValue = Mathf.Clamp(value, 0f, maxValue);
+                _runtimeValue = Mathf.Clamp(value, 0f, maxValue);
             }
 
             // The callback fires on every set, even when the value did not change.

@@ -15,21 +15,21 @@ public class PlayerUpgradeContainer
 
     public Action<string> onSetPlayerStat;
 
-    public PlayerUpgradeContainer(string _name, string _desc , float svalue, string dbn)
+    public PlayerUpgradeContainer(string _name, string _desc , float _startValue, string _displayBoxName)
     {
-        displayBoxName = dbn;
+        displayBoxName = _displayBoxName;
         name = _name;
         description = _desc;
-        value = svalue;
+        value = _startValue;
         baseMaxValue = value;
     }
 
-    public PlayerUpgradeContainer(string _name, string _desc , string _key, float svalue, string dbn)
+    public PlayerUpgradeContainer(string _name, string _desc , string _key, float _startValue, string _displayBoxName)
     {
-        displayBoxName = dbn;
+        displayBoxName = _displayBoxName;
         name = _name;
         description = _desc;
-        value = svalue;
+        value = _startValue;
         baseMaxValue = value;
         key = _key;
     }
@@ -56,15 +56,15 @@ public class PlayerUpgradeContainer
     /// Clamping is optional, so unclamped calls may store a value above maxValue or below zero;
     /// listeners are told by stat name either way.
     /// </summary>
-    public void SetValue(float nvalue, bool clampMax = false)
+    public void SetValue(float newValue, bool clampMax = false)
     {
         if (clampMax)
         {
-            value = Mathf.Clamp(nvalue,0f,maxValue);
+            value = Mathf.Clamp(newValue,0f,maxValue);
         }
         else
         {
-            value = nvalue;
+            value = newValue;
         }
 
         if(onSetPlayerStat != null)
@@ -77,17 +77,17 @@ public class PlayerUpgradeContainer
         return value;
     } 
  
-    public bool isHigherThan(float hvalue)
+    public bool isHigherThan(float other)
     {
-        return value > hvalue;
+        return value > other;
     }
     /// <summary>
     /// Both checks truncate the stored float toward zero, so 1.9 counts as 1 and has() is true for
     /// any value from 1 up to but below 2.
     /// </summary>
-    public bool isEqualTo(int evalue)
+    public bool isEqualTo(int other)
     {
-        return (int)(value) == evalue;
+        return (int)(value) == other;
     }
     public bool has()
     {
