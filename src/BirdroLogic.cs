@@ -206,19 +206,19 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS LeftDiveSubState(){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		MoveToPositionStateScript a = new MoveToPositionStateScript(arcadeBody);
-		a.anime = "Idle";
-		a.SetDestination(stageLocations.leftDive[0].position, 200.0f);
+		MoveToPositionStateScript moveToStart = new MoveToPositionStateScript(arcadeBody);
+		moveToStart.anime = "Idle";
+		moveToStart.SetDestination(stageLocations.leftDive[0].position, 200.0f);
 
-		MoveThroughCurveStateScript b = new MoveThroughCurveStateScript(arcadeBody);
-		b.clipToPlay = voiceClip;
-		b.anime = "Fly";
-		b.SetSpeed(210.0f);
-		b.SetCurve(stageLocations.leftDive[0].position, stageLocations.leftDive[1].position, stageLocations.leftDive[2].position);
-		b.SetFacing(-1);
+		MoveThroughCurveStateScript dive = new MoveThroughCurveStateScript(arcadeBody);
+		dive.clipToPlay = voiceClip;
+		dive.anime = "Fly";
+		dive.SetSpeed(210.0f);
+		dive.SetCurve(stageLocations.leftDive[0].position, stageLocations.leftDive[1].position, stageLocations.leftDive[2].position);
+		dive.SetFacing(-1);
 
-		sm.Push(b);
-		sm.Push(a);
+		sm.Push(dive);
+		sm.Push(moveToStart);
 
 		return sm;
 	}
@@ -226,19 +226,19 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS RightDiveSubState(){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		MoveToPositionStateScript a = new MoveToPositionStateScript(arcadeBody);
-		a.anime = "Idle";
-		a.SetDestination(stageLocations.rightDive[0].position, 200.0f);
+		MoveToPositionStateScript moveToStart = new MoveToPositionStateScript(arcadeBody);
+		moveToStart.anime = "Idle";
+		moveToStart.SetDestination(stageLocations.rightDive[0].position, 200.0f);
 
-		MoveThroughCurveStateScript b = new MoveThroughCurveStateScript(arcadeBody);
-		b.clipToPlay = voiceClip;
-		b.anime = "Fly";
-		b.SetSpeed(210.0f);
-		b.SetCurve(stageLocations.rightDive[0].position, stageLocations.rightDive[1].position, stageLocations.rightDive[2].position);
-		b.SetFacing(1);
+		MoveThroughCurveStateScript dive = new MoveThroughCurveStateScript(arcadeBody);
+		dive.clipToPlay = voiceClip;
+		dive.anime = "Fly";
+		dive.SetSpeed(210.0f);
+		dive.SetCurve(stageLocations.rightDive[0].position, stageLocations.rightDive[1].position, stageLocations.rightDive[2].position);
+		dive.SetFacing(1);
 
-		sm.Push(b);
-		sm.Push(a);
+		sm.Push(dive);
+		sm.Push(moveToStart);
 
 		return sm;
 	}
@@ -250,17 +250,17 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS DashAtPlayerSubState(){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		MoveToPositionStateScript a = new MoveToPositionStateScript(arcadeBody);
-		a.clipToPlay = voiceClip;
-		a.anime = "Dive";
-		a.TargetThePlayer(260f);
+		MoveToPositionStateScript dash = new MoveToPositionStateScript(arcadeBody);
+		dash.clipToPlay = voiceClip;
+		dash.anime = "Dive";
+		dash.TargetThePlayer(260f);
 
-		HoldPositionStateScript b = new HoldPositionStateScript(arcadeBody);
-		b.anime = "Idle";
-		b.SetUpDelay(0.5f);
+		HoldPositionStateScript hold = new HoldPositionStateScript(arcadeBody);
+		hold.anime = "Idle";
+		hold.SetUpDelay(0.5f);
 
-		sm.Push(a);
-		sm.Push(b);
+		sm.Push(dash);
+		sm.Push(hold);
 
 		return sm;
 	}
@@ -272,18 +272,18 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS ShootFromLeft(float angle){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		MoveToPositionStateScript b = new MoveToPositionStateScript(arcadeBody);
-		b.anime = "Idle";
-		b.SetDestination(stageLocations.topLeftFeatherAngle.position, 300.0f);
+		MoveToPositionStateScript move = new MoveToPositionStateScript(arcadeBody);
+		move.anime = "Idle";
+		move.SetDestination(stageLocations.topLeftFeatherAngle.position, 300.0f);
 
-		ShootTowardsStateScript a = new ShootTowardsStateScript(arcadeBody);
-		a.clipToPlay = voiceClip;
-		a.anime = "Shoot";
-		a.SetDirection(angle, Vector3.one*feathersSpeed);
-		a.SetProjectilePrefab(feathersUniqueId);
+		ShootTowardsStateScript shoot = new ShootTowardsStateScript(arcadeBody);
+		shoot.clipToPlay = voiceClip;
+		shoot.anime = "Shoot";
+		shoot.SetDirection(angle, Vector3.one*feathersSpeed);
+		shoot.SetProjectilePrefab(feathersUniqueId);
 
-		sm.Push(a);
-		sm.Push(b);
+		sm.Push(shoot);
+		sm.Push(move);
 
 		return sm;
 	}
@@ -291,18 +291,18 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS ShootFromRight(float angle){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		MoveToPositionStateScript b = new MoveToPositionStateScript(arcadeBody);
-		b.anime = "Idle";
-		b.SetDestination(stageLocations.topRightFeatherAngle.position, 300.0f);
+		MoveToPositionStateScript move = new MoveToPositionStateScript(arcadeBody);
+		move.anime = "Idle";
+		move.SetDestination(stageLocations.topRightFeatherAngle.position, 300.0f);
 
-		ShootTowardsStateScript a = new ShootTowardsStateScript(arcadeBody);
-		a.clipToPlay = voiceClip;
-		a.anime = "Shoot";
-		a.SetDirection(angle, Vector3.one*feathersSpeed);
-		a.SetProjectilePrefab(feathersUniqueId);
+		ShootTowardsStateScript shoot = new ShootTowardsStateScript(arcadeBody);
+		shoot.clipToPlay = voiceClip;
+		shoot.anime = "Shoot";
+		shoot.SetDirection(angle, Vector3.one*feathersSpeed);
+		shoot.SetProjectilePrefab(feathersUniqueId);
 
-		sm.Push(a);
-		sm.Push(b);
+		sm.Push(shoot);
+		sm.Push(move);
 
 		return sm;
 	}
@@ -314,11 +314,11 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS MoveToCenter(){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		MoveToPositionStateScript b = new MoveToPositionStateScript(arcadeBody);
-		b.anime = "Power";
-		b.SetDestination(stageLocations.centerUnleash.position, 400.0f);
+		MoveToPositionStateScript move = new MoveToPositionStateScript(arcadeBody);
+		move.anime = "Power";
+		move.SetDestination(stageLocations.centerUnleash.position, 400.0f);
 
-		sm.Push(b);
+		sm.Push(move);
 
 		return sm;
 	}
@@ -326,13 +326,13 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS ShootFromCenter(float angle){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		ShootTowardsStateScript a = new ShootTowardsStateScript(arcadeBody);
-		a.clipToPlay = voiceClip;
-		a.anime = "-";
-		a.SetDirection(angle, Vector3.one*feathersSpeed);
-		a.SetProjectilePrefab(feathersUniqueId);
+		ShootTowardsStateScript shoot = new ShootTowardsStateScript(arcadeBody);
+		shoot.clipToPlay = voiceClip;
+		shoot.anime = "-";
+		shoot.SetDirection(angle, Vector3.one*feathersSpeed);
+		shoot.SetProjectilePrefab(feathersUniqueId);
 
-		sm.Push(a);
+		sm.Push(shoot);
 
 		return sm;
 	}
@@ -343,11 +343,11 @@ public class BirdroLogic:MonoBehaviour{
 	SubStateScriptFMS HoldPositions(float time, string anime = "Idle"){
 		SubStateScriptFMS sm = new SubStateScriptFMS();
 
-		HoldPositionStateScript a = new HoldPositionStateScript(arcadeBody);
-		a.anime = anime;
-		a.SetUpDelay(time);
+		HoldPositionStateScript hold = new HoldPositionStateScript(arcadeBody);
+		hold.anime = anime;
+		hold.SetUpDelay(time);
 
-		sm.Push(a);
+		sm.Push(hold);
 
 		return sm;
 	}
