@@ -462,8 +462,7 @@ public class BirdroLogic:MonoBehaviour{
  		float OneMinusT = 1f - t;
  		Vector3 Q1 = OneMinusT * p0 + t * p1;
  		Vector3 Q2 = OneMinusT * p1 + t * p2;
- 		Vector3 P = (OneMinusT * Q1 + t * Q2);
- 		return P;
+ 		return OneMinusT * Q1 + t * Q2;
  	}
 
  	[ContextMenu("Update Stage Location Names")]

@@ -73,9 +73,7 @@ public class MoveThroughCurveStateScript : StateScript, IStateScript
 		// length. Example: speed 100 and distance 200 give 0.5 of the curve per second. Equal
 		// start and end points divide by zero.
 		timer += StateDispatcher.gameLoop.timeStep * speed / Vector3.Distance(startPoint, endPoint);
-		Vector3 abPos = arcadeBody.transform.position;
-		abPos = GetBezierPoint(startPoint, curveHandle, endPoint, timer);
-		arcadeBody.MovePosition(abPos);
+		arcadeBody.MovePosition(GetBezierPoint(startPoint, curveHandle, endPoint, timer));
 	}
 	#endregion
 
