@@ -10,8 +10,8 @@ namespace BirdroStates{
 			}
 		}
 
-		public BirdroBaseState(BirdroLogic _l){
-			logic = _l;
+		public BirdroBaseState(BirdroLogic birdroLogic){
+			logic = birdroLogic;
 		}
 	}
 
@@ -22,14 +22,14 @@ namespace BirdroStates{
 	public class DiveState: BirdroBaseState, RegularStateMachine.IState{
 		float timer;
 		string state;
-		int rand;
+		int side;
 		int times;
 		int currentDive;
 
 		int chance;
 
 		Vector3 lastPlayerPos;
-		float baseDive;
+		float dashSpeed;
 
 		public DiveState(BirdroLogic birdroLog): base(birdroLog){
 			
@@ -39,7 +39,7 @@ namespace BirdroStates{
 			switch(state){
 				case "m":
 					Vector3 t_pos = arcadeBody.transform.position;
-					if(rand == 1){
+					if(side == 1){
 						t_pos = Vector3.MoveTowards(t_pos, logic.stageLocations.leftDive[0].position, StateDispatcher.timeStep * logic.featherTossMoveSpeed);
 						if(Vector3.Distance(t_pos, logic.stageLocations.leftDive[0].position) < 10){
 							t_pos = logic.stageLocations.leftDive[0].position;
@@ -79,7 +79,7 @@ namespace BirdroStates{
 					arcadeBody.MovePosition(t_pos);
 
 					if(timer >= 1.0f){
-						rand = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
+						side = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
 						state = "m";
 
 						// The int Random.Range excludes the upper bound. With chance 0 the values
@@ -94,7 +94,7 @@ namespace BirdroStates{
 							lastPlayerPos = logic.playerController.transform.position;
 						}else{
 							chance += 4;
-							baseDive += 30;
+							dashSpeed += 30;
 						}
 					} 
 					break;
@@ -110,13 +110,13 @@ namespace BirdroStates{
 			if(currentDive < 14){
 			
 				// Find position
-				if(rand == 1){
+				if(side == 1){
 					t_pos = logic.GetBezierPoint(logic.stageLocations.leftDive[0].position, logic.stageLocations.leftDive[1].position, logic.stageLocations.leftDive[2].position, timer);
 				}else{
 					t_pos = logic.GetBezierPoint(logic.stageLocations.rightDive[0].position, logic.stageLocations.rightDive[1].position, logic.stageLocations.rightDive[2].position, timer);
 				}
 			}else{
-				t_pos = Vector3.MoveTowards(t_pos, lastPlayerPos, StateDispatcher.timeStep * baseDive);
+				t_pos = Vector3.MoveTowards(t_pos, lastPlayerPos, StateDispatcher.timeStep * dashSpeed);
 			}
 			return t_pos;
 		}
@@ -127,7 +127,7 @@ namespace BirdroStates{
 		/// </summary>
 		public void Enter(){
 			// Figure out Left or Right
-			rand = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
+			side = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
 			state = "m";
 			timer = 0;
 			times = 0;
@@ -137,7 +137,7 @@ namespace BirdroStates{
 			arcadeBody.noCollideTilemap = true;
 
 			chance = 0;
-			baseDive = logic.diveSpeed;
+			dashSpeed = logic.diveSpeed;
 		}
 
 		public void Exit(){
@@ -156,7 +156,7 @@ namespace BirdroStates{
 		string state;
 		int times;
 
-		int rand;
+		int side;
 		float delayer;
 		public FeatherTossState(BirdroLogic birdroLog): base(birdroLog){
 		}
@@ -167,7 +167,7 @@ namespace BirdroStates{
 					// Directional Calculator;
 					Vector3 t_pos = arcadeBody.transform.position;
 					Debug.Log("move");
-					if(rand == 1){
+					if(side == 1){
 						t_pos = Vector3.MoveTowards(t_pos, logic.stageLocations.topLeftFeatherAngle.position, StateDispatcher.timeStep * logic.featherTossMoveSpeed);
 						// Snaps to the spot within 10 units, since MoveTowards at a coarse step
 						// could otherwise circle the goal for extra frames.
@@ -208,7 +208,7 @@ namespace BirdroStates{
 					if(StateDispatcher.fixedElapsedTime - delayer > logic.featherWaitDelay * 0.5f){
 						state = "moveTowardsSpot";
 						// The next toss flips to the opposite top corner.
-						rand *= -1;
+						side *= -1;
 					}
 					break;
 			}
@@ -221,7 +221,7 @@ namespace BirdroStates{
 			arcadeBody.velocity.x = 0.0f;
 			arcadeBody.gravity = 0.0f;
 			state = "moveTowardsSpot";
-			rand = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
+			side = Random.Range(0f, 1f) < 0.5f ? 1 : -1;
 			delayer = 0;
 
 			arcadeBody.noCollideTilemap = true;

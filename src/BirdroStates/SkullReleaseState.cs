@@ -25,19 +25,19 @@ namespace BirdroStates
 			{
 				case "m":
 					{
-						Vector3 pl = arcadeBody.transform.position;
+						Vector3 pos = arcadeBody.transform.position;
 						// MoveTowards caps each step at timeStep * featherTossMoveSpeed, so the
 						// approach speed does not depend on the distance left.
-						pl = Vector3.MoveTowards(pl, logic.stageLocations.centerUnleash.position, StateDispatcher.timeStep * logic.featherTossMoveSpeed);
+						pos = Vector3.MoveTowards(pos, logic.stageLocations.centerUnleash.position, StateDispatcher.timeStep * logic.featherTossMoveSpeed);
 						// Within 10 units the body snaps to the exact centre so the ring always
 						// spawns from the same point.
-						if (Vector3.Distance(pl, logic.stageLocations.centerUnleash.position) < 10)
+						if (Vector3.Distance(pos, logic.stageLocations.centerUnleash.position) < 10)
 						{
 							state = "wait";
 							timer = StateDispatcher.fixedElapsedTime;
-							pl = logic.stageLocations.centerUnleash.position;
+							pos = logic.stageLocations.centerUnleash.position;
 						}
-						arcadeBody.MovePosition(pl);
+						arcadeBody.MovePosition(pos);
 					}
 					break;
 				case "wait":
