@@ -133,7 +133,7 @@ public class HironLogic : MonoBehaviour
 
         MoveToPositionStateScript moveToPosition = new MoveToPositionStateScript(arcadeBody);
 
-        Vector3 md = transform.position;
+        Vector3 startPosition = transform.position;
 
         moveToPosition.useFacing = true;
 
@@ -149,7 +149,7 @@ public class HironLogic : MonoBehaviour
 
         // Rises 35 units straight up from where the boss stands when the pattern is built, not
         // when it runs.
-        moveToPosition.SetDestination(md + (Vector3.up * 35f), walkSpeed * 3f);
+        moveToPosition.SetDestination(startPosition + (Vector3.up * 35f), walkSpeed * 3f);
         moveToPosition.anime = "AirShot";
 
         substate.Push(moveToPosition);
@@ -192,13 +192,13 @@ public class HironLogic : MonoBehaviour
         SubStateScriptFMS substate = new SubStateScriptFMS();
 
         float slipDis = Random.Range(0.5f, 1f);
-        // md is read at build time, so the position checks against it compare equal and fall to
+        // startPosition is read at build time, so the position checks against it compare equal and fall to
         // the else branch.
-        Vector3 md = transform.position;
+        Vector3 startPosition = transform.position;
 
         MoveToPositionStateScript moveToPosition = new MoveToPositionStateScript(arcadeBody);
         moveToPosition.useFacing = true;
-        if (transform.position.x < md.x)
+        if (transform.position.x < startPosition.x)
         {
             moveToPosition.tofacing = -1f;
         }
@@ -207,11 +207,11 @@ public class HironLogic : MonoBehaviour
             moveToPosition.tofacing = -1f;
         }
         moveToPosition.anime = "Dash";
-        moveToPosition.SetDestination(md, walkSpeed * 2f);
+        moveToPosition.SetDestination(startPosition, walkSpeed * 2f);
 
         MoveToPositionStateScript moveToPosition2 = new MoveToPositionStateScript(arcadeBody);
         moveToPosition2.useFacing = true;
-        if (transform.position.x < md.x)
+        if (transform.position.x < startPosition.x)
         {
             moveToPosition2.tofacing = -1f;
         }
@@ -266,11 +266,11 @@ public class HironLogic : MonoBehaviour
         return substate;
     }
 
-    SubStateScriptFMS HoldPosition(float dl, string anime = "Base", bool useGround = false, string groundAni = "Base")
+    SubStateScriptFMS HoldPosition(float delay, string anime = "Base", bool useGround = false, string groundAni = "Base")
     {
         SubStateScriptFMS substate = new SubStateScriptFMS();
         HoldPositionStateScript holdPosition = new HoldPositionStateScript(arcadeBody);
-        holdPosition.SetUpDelay(dl);
+        holdPosition.SetUpDelay(delay);
         holdPosition.anime = anime;
         if (useGround)
         {
@@ -280,12 +280,12 @@ public class HironLogic : MonoBehaviour
         return substate;
     }
 
-    SubStateScriptFMS HoldPositionNoGravity(float dl, string anime = "Base", bool useGround = false, string groundAni = "Base")
+    SubStateScriptFMS HoldPositionNoGravity(float delay, string anime = "Base", bool useGround = false, string groundAni = "Base")
     {
         SubStateScriptFMS substate = new SubStateScriptFMS();
 
         HoldPositionStateScript holdPosition = new HoldPositionStateScript(arcadeBody);
-        holdPosition.SetUpDelay(dl);
+        holdPosition.SetUpDelay(delay);
         holdPosition.anime = anime;
         holdPosition.stopGravity = true;
         if (useGround)

@@ -150,11 +150,11 @@ public class PeakMasterLogic : MonoBehaviour
 		return ss;
 	}
 
-	SubStateScriptFMS HoldPosition(float dl, string anime = "Idle")
+	SubStateScriptFMS HoldPosition(float delay, string anime = "Idle")
 	{
 		SubStateScriptFMS ss = new SubStateScriptFMS ();
 		HoldPositionStateScript hold = new HoldPositionStateScript (arcadeBody);
-		hold.SetUpDelay (dl);
+		hold.SetUpDelay (delay);
 		hold.anime = anime;
 		ss.Push (hold);
 
