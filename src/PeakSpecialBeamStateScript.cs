@@ -27,10 +27,10 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 	/// defaultPositions needs at least four entries: 0 is the origin and 1 to 3 are sweep end
 	/// points.
 	/// </summary>
-	public void SetUpPositions(Vector3[] positions, Vector3 _cen)
+	public void SetUpPositions(Vector3[] positions, Vector3 _center)
 	{
 		defaultPositions = positions;
-		center = _cen;
+		center = _center;
 	}
 
 	#region IStateScript
@@ -86,8 +86,8 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 			StateDispatcher.gameLoop.playerController.TakeDamage(arcadeBody);
 		}
 
-		float ven;
-		Vector3 pl = Vector3.zero;
+		float endX;
+		Vector3 beamPoint = Vector3.zero;
 		Vector3 lastPoint = Vector3.zero;
 
 		switch (state)
@@ -105,8 +105,8 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 				break;
 			case "loadBeam":
 				lerpTimer += StateDispatcher.timeStep;
-				pl = Vector3.Lerp(defaultPositions[0], defaultPositions[1], lerpTimer);
-				beamBlast.SetPosition(1, pl);
+				beamPoint = Vector3.Lerp(defaultPositions[0], defaultPositions[1], lerpTimer);
+				beamBlast.SetPosition(1, beamPoint);
 				if (lerpTimer >= 1)
 				{
 					state = "moveRight";
@@ -116,8 +116,8 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 				break;
 			case "moveRight":
 				lerpTimer += StateDispatcher.timeStep;
-				pl = Vector3.Lerp(defaultPositions[1], defaultPositions[3], lerpTimer);
-				beamBlast.SetPosition(1, pl);
+				beamPoint = Vector3.Lerp(defaultPositions[1], defaultPositions[3], lerpTimer);
+				beamBlast.SetPosition(1, beamPoint);
 
 				if (lerpTimer >= 1)
 				{
@@ -130,9 +130,9 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 				lerpTimer += StateDispatcher.timeStep;
 				// The end sweeps 360 units past point 0's x, well beyond the stage, so the beam
 				// covers the whole left side.
-				ven = Mathf.Lerp(defaultPositions[3].x, defaultPositions[0].x - 360, lerpTimer);
+				endX = Mathf.Lerp(defaultPositions[3].x, defaultPositions[0].x - 360, lerpTimer);
 				lastPoint = defaultPositions[1];
-				lastPoint.x = ven;
+				lastPoint.x = endX;
 				beamBlast.SetPosition(1, lastPoint);
 				if (lerpTimer >= 1)
 				{
@@ -147,8 +147,8 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 				arcadeBody.tk2dSpriteAnimator.Play("BeamStart");
 				lerpTimer += StateDispatcher.timeStep;
 				// The origin slides along the beam to its end, clearing it.
-				pl = Vector3.Lerp(defaultPositions[0], beamBlast.GetPosition(1), lerpTimer);
-				beamBlast.SetPosition(0, pl);
+				beamPoint = Vector3.Lerp(defaultPositions[0], beamBlast.GetPosition(1), lerpTimer);
+				beamBlast.SetPosition(0, beamPoint);
 
 				if (lerpTimer >= 1)
 				{
@@ -161,8 +161,8 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 			case "chargeLeft":
 				arcadeBody.tk2dSpriteAnimator.Play("BeamDur");
 				lerpTimer += StateDispatcher.timeStep;
-				pl = Vector3.Lerp(defaultPositions[0], defaultPositions[2], lerpTimer);
-				beamBlast.SetPosition(1, pl);
+				beamPoint = Vector3.Lerp(defaultPositions[0], defaultPositions[2], lerpTimer);
+				beamBlast.SetPosition(1, beamPoint);
 				if (lerpTimer >= 1)
 				{
 					state = "supaRight";
@@ -172,9 +172,9 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 				break;
 			case "supaRight":
 				lerpTimer += StateDispatcher.timeStep;
-				ven = Mathf.Lerp(defaultPositions[2].x, defaultPositions[1].x + 360f, lerpTimer);
+				endX = Mathf.Lerp(defaultPositions[2].x, defaultPositions[1].x + 360f, lerpTimer);
 				lastPoint = defaultPositions[2];
-				lastPoint.x = ven;
+				lastPoint.x = endX;
 				beamBlast.SetPosition(1, lastPoint);
 				if (lerpTimer >= 1)
 				{
