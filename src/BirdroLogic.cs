@@ -114,9 +114,9 @@ public class BirdroLogic:MonoBehaviour{
 	}
 
 	/// <summary>
-	/// Sub-states appear to run last-pushed-first. The dive builders push the curve before the move
+	/// Sub-states run last-pushed-first. The dive builders push the curve before the move
 	/// to its start point, which needs that order. Here the short idle, then the right dive, then
-	/// the left dive would run.
+	/// the left dive run.
 	/// </summary>
 	void PatternChunk_1(){
 		stateMachine.Push(LeftDiveSubState());

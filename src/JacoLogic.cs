@@ -100,7 +100,7 @@ public class JacoLogic : MonoBehaviour
 
 
 	/// <summary>
-	/// Pushes happen in reverse of play order if the machine pops last-pushed first, the same as
+	/// Pushes happen in reverse of play order, since the machine pops last-pushed first, the same as
 	/// the sub-machines built below, where the jab is pushed first and runs last.
 	/// </summary>
 	void ReloadPattern()

@@ -302,8 +302,8 @@ public class PeakMasterLogic : MonoBehaviour
 			PatternChunk_6 ();
 		}
 		
-		// The beam is pushed after the chunk, so its place in the play order follows whatever
-		// order the machine pops in; it repeats every loop once life is under 40%.
+		// The beam is pushed after the chunk, so the machine, which pops last-pushed first, runs it
+		// before the chunk; it repeats every loop once life is under 40%.
 		if (arcadeBody.life / startLife < 0.4f) {
 			stateMachine.Push (BeamBlast());
 		}

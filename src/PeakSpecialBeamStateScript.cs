@@ -54,7 +54,7 @@ public class PeakSpecialBeamStateScript : StateScript, IStateScript
 		arcadeBody.velocity.x = 0;
 		arcadeBody.velocity.y = 0;
 
-		// pattern is set here but not read in the shown code.
+		// pattern is set here but never read.
 		pattern = (UnityEngine.Random.Range(0f, 1f)) < .5f ? 1 : -1;
 
 		arcadeBody.gravity = 0;
