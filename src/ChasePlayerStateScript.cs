@@ -27,10 +27,10 @@ public class ChasePlayerStateScript : StateScript, IStateScript
 	/// <summary>
 	/// The right limit comes first in the parameters, the reverse of the field order.
 	/// </summary>
-	public void SetStageLimits(Vector3 slr, Vector3 sll)
+	public void SetStageLimits(Vector3 rightLimit, Vector3 leftLimit)
 	{
-		stageLimitLeft = sll;
-		stageLimitRight = slr;
+		stageLimitLeft = leftLimit;
+		stageLimitRight = rightLimit;
 
 	}
 

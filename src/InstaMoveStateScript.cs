@@ -22,10 +22,10 @@ public class InstaMoveStateScript : StateScript, IStateScript
 
 	}
 
-	public void SetTeleportParams(Vector3 dest, float _dl, int _facing)
+	public void SetTeleportParams(Vector3 dest, float _delay, int _facing)
 	{
 		destination = dest;
-		delay = _dl;
+		delay = _delay;
 		facing = _facing;
 	}
 

@@ -24,10 +24,10 @@ public class MeleeTowardsPlayerStateScript : StateScript, IStateScript
 		targetPlayer = StateDispatcher.gameLoop.playerController.transform;
 	}
 
-	public void SetParams(BoxCollisionMask bm, float dl)
+	public void SetParams(BoxCollisionMask mask, float _delay)
 	{
-		delay = dl;
-		boxMask = bm;
+		delay = _delay;
+		boxMask = mask;
 	}
 
 	private int GetPlayerDirection()

@@ -21,11 +21,11 @@ public class MoveThroughCurveStateScript : StateScript, IStateScript
 		facing = 1;
 	}
 
-	public void SetCurve(Vector3 sp, Vector3 ch, Vector3 ep)
+	public void SetCurve(Vector3 start, Vector3 handle, Vector3 end)
 	{
-		startPoint = sp;
-		curveHandle = ch;
-		endPoint = ep;
+		startPoint = start;
+		curveHandle = handle;
+		endPoint = end;
 	}
 
 	public void SetSpeed(float _speed)

@@ -166,27 +166,27 @@ public class MoveToPositionStateScript : StateScript, IStateScript
 	{
 		if (usePhysics)
 		{
-			float dir = destination.x - arcadeBody.transform.position.x;
+			float offsetX = destination.x - arcadeBody.transform.position.x;
 			// Speed scales with distance, so the body slows as it nears the target and the 3-unit
 			// snap ends it.
-			arcadeBody.velocity.x = dir * speed;
+			arcadeBody.velocity.x = offsetX * speed;
 		}
 		else
 		{
-			Vector3 pl = arcadeBody.transform.position;
+			Vector3 pos = arcadeBody.transform.position;
 			if (targetPlayer)
 			{
 				// Same scaling as the curve: speed 200 over a 100-unit distance takes 0.5 s.
 				timer += StateDispatcher.timeStep * speed / Vector3.Distance(startPos, destination);
-				pl = Vector3.Lerp(startPos, destination, timer);
+				pos = Vector3.Lerp(startPos, destination, timer);
 
 			}
 			else
 			{
-				pl = Vector3.MoveTowards(pl, destination, speed * StateDispatcher.gameLoop.timeStep);
+				pos = Vector3.MoveTowards(pos, destination, speed * StateDispatcher.gameLoop.timeStep);
 			}
 
-			arcadeBody.MovePosition(pl);
+			arcadeBody.MovePosition(pos);
 
 		}
 

@@ -26,9 +26,9 @@ public class ShootTowardsStateScript : StateScript, IStateScript
 
 	}
 
-	public void SetProjectilePrefab(string instancedProjectile)
+	public void SetProjectilePrefab(string uniqueId)
 	{
-		projectileUniqueId = instancedProjectile;
+		projectileUniqueId = uniqueId;
 	}
 
 	public void SetDirection(Vector3 dir, Vector3 spdMap)
