@@ -123,9 +123,9 @@ public class JacoLogic : MonoBehaviour
 	{
 		SubStateScriptFMS ss = new SubStateScriptFMS ();
 
-		HoldPositionStateScript hps = new HoldPositionStateScript (arcadeBody);
-		hps.anime = "Idle";
-		hps.SetUpDelay (0.2f);
+		HoldPositionStateScript hold = new HoldPositionStateScript (arcadeBody);
+		hold.anime = "Idle";
+		hold.SetUpDelay (0.2f);
 
 		ChasePlayerStateScript move = new ChasePlayerStateScript (arcadeBody);
 		move.anime = "Dash";
@@ -142,7 +142,7 @@ public class JacoLogic : MonoBehaviour
 
 		ss.Push (jab);
 		ss.Push (move);
-		ss.Push (hps);
+		ss.Push (hold);
 		ss.EnterPeekState ();
 
 		return ss;
@@ -155,29 +155,29 @@ public class JacoLogic : MonoBehaviour
 	{
 		SubStateScriptFMS ss = new SubStateScriptFMS ();
 
-		HoldPositionStateScript hps = new HoldPositionStateScript (arcadeBody);
-		hps.anime = "Idle";
-		hps.SetUpDelay (0.3f);
+		HoldPositionStateScript hold = new HoldPositionStateScript (arcadeBody);
+		hold.anime = "Idle";
+		hold.SetUpDelay (0.3f);
 
 		// This second call sets the delay again, so the hold uses 0.2 rather than 0.3.
-		hps.SetUpDelay (0.2f);
+		hold.SetUpDelay (0.2f);
 
 		MoveToPositionStateScript move = new MoveToPositionStateScript (arcadeBody);
 		move.SetDestination (centerHooks[Random.Range(0,centerHooks.Count)].position, walkSpeed * 2f);
 		move.anime = "JumpInAir";
 
-		MoveToPositionStateScript move_2 = new MoveToPositionStateScript (arcadeBody);
-		move_2.TargetThePlayer (walkSpeed * 1.3f);
-		move_2.anime = "Dash";
-		move_2.clipToPlay = voiceClip;
+		MoveToPositionStateScript dashAtPlayer = new MoveToPositionStateScript (arcadeBody);
+		dashAtPlayer.TargetThePlayer (walkSpeed * 1.3f);
+		dashAtPlayer.anime = "Dash";
+		dashAtPlayer.clipToPlay = voiceClip;
 
 
 		// The same hold instance is pushed twice, so both pauses share one object and its
 		// settings.
-		ss.Push (move_2);
-		ss.Push (hps);
+		ss.Push (dashAtPlayer);
+		ss.Push (hold);
 		ss.Push (move);
-		ss.Push (hps);
+		ss.Push (hold);
 		return ss;
 	}
 	
