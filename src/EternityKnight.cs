@@ -261,10 +261,10 @@ public class EternityKnight : MonoBehaviour
 
         // Lasts 17 seconds. Within 20 units horizontally it slashes, at least 0.4 seconds apart,
         // and every 2.3 seconds it hops.
-        float time = Time.time;
+        float startTime = Time.time;
         float lastAttack = Time.time;
         float lastRandomJump = Time.time;
-        while ( (Time.time - time) < 17f)
+        while ( (Time.time - startTime) < 17f)
         {
 
             FollowPlayerMethod(dir, 0.7f, false);
@@ -377,17 +377,17 @@ public class EternityKnight : MonoBehaviour
         // 12 steps of 0.3 seconds, about 3.6 seconds, plus a random pause of up to 1.3 seconds
         // each time more than 2.4 seconds have passed.
         int times = 12;
-        float wait = Time.time;
+        float lastPauseTime = Time.time;
         while (times > 0)
         {
             LookAtPlayer();
             yield return new WaitForSeconds(0.3f);
             times--;
             FollowPlayerMethod(dir, 1f);
-            if (Time.time - wait > 2.4f)
+            if (Time.time - lastPauseTime > 2.4f)
             {
                 yield return new WaitForSeconds(UnityEngine.Random.Range(0f, 1.3f));
-                wait = Time.time;
+                lastPauseTime = Time.time;
             }
         }
 
