@@ -241,8 +241,6 @@ public class ArcadeBody: MonoBehaviour, ILogical
 
 		StateDispatcher.audioManager.PlayOneShot ("EnemyHurt");
 
-		EffectsManager e = FindObjectOfType<EffectsManager> ();
-
 		// A max_damage maximum of exactly 1 kills on any hit, ignoring life and unkillable.
 		if (StateDispatcher.playerUpgradeProvider.attributeProvider.GetMaxValue ("max_damage") == 1f) {
 
@@ -279,16 +277,16 @@ public class ArcadeBody: MonoBehaviour, ILogical
 
 			} else {
 
-				Vector3 xxx = StateDispatcher.gameLoop.playerController.transform.position - transform.position;
+				Vector3 toPlayer = StateDispatcher.gameLoop.playerController.transform.position - transform.position;
 				// The body slides 25 units away from the player and 5 down over 0.15 s, then Kill
 				// runs.
-				xxx.x = Mathf.Sign (xxx.x) * 25;
-				xxx.y = 5;
+				toPlayer.x = Mathf.Sign (toPlayer.x) * 25;
+				toPlayer.y = 5;
 
 				// The integer Random.Range drops 0 to 4 loot pieces.
 				StateDispatcher.DropLoot (transform.position, UnityEngine.Random.Range(0, 5), -0.3f);
 
-				transform.DOLocalMove (-xxx, 0.15f).SetRelative ().OnComplete (Kill);
+				transform.DOLocalMove (-toPlayer, 0.15f).SetRelative ().OnComplete (Kill);
 
 				if (tk2dSpriteAnimator != null) {
 
@@ -396,7 +394,7 @@ public class ArcadeBody: MonoBehaviour, ILogical
 		if (tk2dSpriteAnimator != null && setFacing) {
 
 			// facing is expected to be 1 or -1, as it becomes the sprite's x scale.
-			tk2dSpriteAnimator.Sprite.scale = new Vector3 ((float)facing, 1f, 1f);
+			tk2dSpriteAnimator.Sprite.scale = new Vector3 (facing, 1f, 1f);
 		}
 
 
