@@ -350,7 +350,7 @@ public class ArcadeBody: MonoBehaviour, ILogical
 	{
 		if (isConsumable) {
 
-			StateDispatcher.gameLoop.RemoveToConsumables (this);
+			StateDispatcher.gameLoop.RemoveFromConsumables (this);
 
 		} else {
 

@@ -167,7 +167,7 @@ public class GameLoop : MonoBehaviour {
 		obstacles.Remove(body);
 	}
 
-	public void RemoveToConsumables(ArcadeBody body) {
+	public void RemoveFromConsumables(ArcadeBody body) {
 		consumables.Remove(body);
 	}
 
