@@ -16,31 +16,31 @@ public class CollisionSolver {
 
 	public void HandleHorizontalTilemapCollision(Transform transform, BoxCollisionMask collisionBox, Vector3 velocity, out float horizontalDisplacement, ref TouchContacts contactPoints) {
 		horizontalDisplacement = 0;
-		Vector3 vector = Vector3.zero;
-		Rect tileWorldPos = new Rect();
+		Vector3 probe = Vector3.zero;
+		Rect tileRect = new Rect();
 
 		// Samples four heights along each side, clamped 30% in from top and bottom so floors and
 		// ceilings are not read as walls.
-		int width = 4;
-		float step = collisionBox.size.y/width;
+		int samples = 4;
+		float step = collisionBox.size.y/samples;
 		float sidesDelta = collisionBox.size.y * 0.3f;
 		float xDelta = velocity.x * timeStep;
 
 		int xC, yC;
 		tilemap.GetTileAtPosition(transform.position, out xC, out yC);
 
-		for(int i = 0; i < width; i++) {
-			vector.y = Mathf.Clamp(collisionBox.rectangleCollider.y + step*i, collisionBox.rectangleCollider.y + sidesDelta,
+		for(int i = 0; i < samples; i++) {
+			probe.y = Mathf.Clamp(collisionBox.rectangleCollider.y + step*i, collisionBox.rectangleCollider.y + sidesDelta,
 										collisionBox.rectangleCollider.y + collisionBox.size.y - sidesDelta);
 			
-			vector.x = collisionBox.rectangleCollider.xMin + xDelta;
+			probe.x = collisionBox.rectangleCollider.xMin + xDelta;
 			
-			int cellValue = tilemap.GetTileIdAtPosition(vector, 0);
+			int cellValue = tilemap.GetTileIdAtPosition(probe, 0);
 
 			if (cellValue > -1) { //Check it isn't the same piece of floor.
 
 				int _x, _y;
-				tilemap.GetTileAtPosition(vector, out _x, out _y);
+				tilemap.GetTileAtPosition(probe, out _x, out _y);
 
 				// Only tiles in the same row as the transform count as walls; a hit in another row
 				// falls through to the right side check.
@@ -48,11 +48,11 @@ public class CollisionSolver {
 
 					//I found there was no reason to Floor so I removed it.
 					Vector3 pos = tilemap.GetTilePosition(_x, _y);
-					tileWorldPos.Set(pos.x, pos.y, 16, 16);
+					tileRect.Set(pos.x, pos.y, 16, 16);
 
 					// Positive push equals the overlap with the left wall's right edge, which
 					// moves the box right.
-					horizontalDisplacement = tileWorldPos.xMax - collisionBox.rectangleCollider.xMin;
+					horizontalDisplacement = tileRect.xMax - collisionBox.rectangleCollider.xMin;
 
 					contactPoints.left = true;
 					return;
@@ -61,22 +61,22 @@ public class CollisionSolver {
 
 			//Now do the same with the right part of the collider
 
-			vector.x = collisionBox.rectangleCollider.xMax + xDelta;
+			probe.x = collisionBox.rectangleCollider.xMax + xDelta;
 
-			cellValue = tilemap.GetTileIdAtPosition(vector, 0);
+			cellValue = tilemap.GetTileIdAtPosition(probe, 0);
 
 			if (cellValue > -1) { //Check it isn't the same piece of floor.
 
 				int _x, _y;
-				tilemap.GetTileAtPosition(vector, out _x, out _y);
+				tilemap.GetTileAtPosition(probe, out _x, out _y);
 				// Unlike the left check, a hit in another row skips the rest of this sample.
 				if (_y != yC) { continue; }
 
 				//I found there was no reason to Floor so I removed it.
 				Vector3 pos = tilemap.GetTilePosition(_x, _y);
-				tileWorldPos.Set(pos.x, pos.y, 16, 16);
+				tileRect.Set(pos.x, pos.y, 16, 16);
 
-				horizontalDisplacement = -(collisionBox.rectangleCollider.xMax - tileWorldPos.xMin);
+				horizontalDisplacement = -(collisionBox.rectangleCollider.xMax - tileRect.xMin);
 
 				contactPoints.right = true;
 				return;
@@ -87,12 +87,12 @@ public class CollisionSolver {
 
 	public void HandleVerticalTilemapCollision(Transform transform, BoxCollisionMask collisionBox, Vector3 velocity, out float verticalDisplacement, ref TouchContacts contactPoints) {
 		verticalDisplacement = 0;
-		Vector3 vector = Vector3.zero;
-		Rect tileWorldPos = new Rect();
+		Vector3 probe = Vector3.zero;
+		Rect tileRect = new Rect();
 
 		// Five columns clamped 30% in from each side so walls are not read as floor.
-		int width = 5;
-		float step = collisionBox.size.x/width;
+		int samples = 5;
+		float step = collisionBox.size.x/samples;
 		float sideDeltaInset = collisionBox.size.x * 0.3f;
 		// Each column is probed from the box center down for floor, then from the center up for
 		// ceiling, so floor contact wins when both hit.
@@ -102,9 +102,9 @@ public class CollisionSolver {
 		int xC, yC;
 		tilemap.GetTileAtPosition(transform.position, out xC, out yC);
 
-		for(int i = 0; i < width; i++) {
+		for(int i = 0; i < samples; i++) {
 			
-			vector.x = Mathf.Clamp(collisionBox.rectangleCollider.xMin + step*i, collisionBox.rectangleCollider.xMin + sideDeltaInset,
+			probe.x = Mathf.Clamp(collisionBox.rectangleCollider.xMin + step*i, collisionBox.rectangleCollider.xMin + sideDeltaInset,
 				collisionBox.rectangleCollider.xMax - sideDeltaInset);
                    
 			int length = 6;
@@ -113,14 +113,14 @@ public class CollisionSolver {
 			
 			for(int sub = 0; sub < length; sub++) {
 
-				vector.y = yPos - stepV * sub;
+				probe.y = yPos - stepV * sub;
 
-				cellValue = tilemap.GetTileIdAtPosition(vector, 0);
+				cellValue = tilemap.GetTileIdAtPosition(probe, 0);
 
 				if (cellValue > -1) {
 
 					int _x, _y;
-					tilemap.GetTileAtPosition(vector, out _x, out _y);
+					tilemap.GetTileAtPosition(probe, out _x, out _y);
 					
 					// Only tiles in the transform's own column count, so the box is not lifted by
 					// a tile under its edge.
@@ -128,9 +128,9 @@ public class CollisionSolver {
 
 					//I found there was no reason to Floor so I removed it.
 					Vector3 pos = tilemap.GetTilePosition(_x, _y);
-					tileWorldPos.Set(pos.x, pos.y, 16, 16);
+					tileRect.Set(pos.x, pos.y, 16, 16);
 
-					verticalDisplacement = tileWorldPos.yMax - collisionBox.rectangleCollider.yMin;
+					verticalDisplacement = tileRect.yMax - collisionBox.rectangleCollider.yMin;
 
 					contactPoints.down = true;
 					return;
@@ -141,23 +141,23 @@ public class CollisionSolver {
 
 			for(int sub = 0; sub < length; sub++) {
 
-				vector.y = yPos + stepV * sub;
+				probe.y = yPos + stepV * sub;
 
-				cellValue = tilemap.GetTileIdAtPosition(vector, 0);
+				cellValue = tilemap.GetTileIdAtPosition(probe, 0);
 
 				if (cellValue > -1) {
 
 					int _x, _y;
-					tilemap.GetTileAtPosition(vector, out _x, out _y);
+					tilemap.GetTileAtPosition(probe, out _x, out _y);
 
 					if (_x != xC) { continue; }
 
 					//I found there was no reason to Floor so I removed it.
 					Vector3 pos = tilemap.GetTilePosition(_x, _y);
-					tileWorldPos.Set(pos.x, pos.y, 16, 16);
+					tileRect.Set(pos.x, pos.y, 16, 16);
 
 					// Negative push moves the box down out of the ceiling tile.
-					verticalDisplacement = -(collisionBox.rectangleCollider.yMax - tileWorldPos.yMin);
+					verticalDisplacement = -(collisionBox.rectangleCollider.yMax - tileRect.yMin);
 
 					contactPoints.up = true;
 					return;
@@ -172,35 +172,35 @@ public class CollisionSolver {
 	/// </summary>
 	public void HandleTouchWalls(Transform transform, BoxCollisionMask collisionBox, Vector3 velocity, ref TouchContacts contactPoints) {
 
-		Vector3 vector = Vector3.zero;
-		Rect tileWorldPos = new Rect();
+		Vector3 probe = Vector3.zero;
+		Rect tileRect = new Rect();
 
-		int width = 4;
-		float step = collisionBox.size.y/width;
+		int samples = 4;
+		float step = collisionBox.size.y/samples;
 		float sidesDelta = collisionBox.size.y * 0.3f;
 		float xDelta = velocity.x * timeStep;
 
 		int xC, yC;
 		tilemap.GetTileAtPosition(transform.position, out xC, out yC);
 
-		for(int i = 0; i < width; i++) {
-			vector.y = Mathf.Clamp(collisionBox.rectangleCollider.y + step*i, collisionBox.rectangleCollider.y + sidesDelta,
+		for(int i = 0; i < samples; i++) {
+			probe.y = Mathf.Clamp(collisionBox.rectangleCollider.y + step*i, collisionBox.rectangleCollider.y + sidesDelta,
 				collisionBox.rectangleCollider.y + collisionBox.size.y - sidesDelta);
 
-			vector.x = collisionBox.rectangleCollider.xMin + xDelta;
+			probe.x = collisionBox.rectangleCollider.xMin + xDelta;
 
-			int cellValue = tilemap.GetTileIdAtPosition(vector, 0);
+			int cellValue = tilemap.GetTileIdAtPosition(probe, 0);
 
 			if (cellValue > -1) { //Check it isn't the same piece of floor.
 
 				int _x, _y;
-				tilemap.GetTileAtPosition(vector, out _x, out _y);
+				tilemap.GetTileAtPosition(probe, out _x, out _y);
 
 				if (_y == yC) {
 
 					//I found there was no reason to Floor so I removed it.
 					Vector3 pos = tilemap.GetTilePosition(_x, _y);
-					tileWorldPos.Set(pos.x, pos.y, 16, 16);
+					tileRect.Set(pos.x, pos.y, 16, 16);
 
 					contactPoints.left = true;
 					contactPoints.canGrabWall = true;
@@ -210,19 +210,19 @@ public class CollisionSolver {
 
 			//Now do the same with the right part of the collider
 
-			vector.x = collisionBox.rectangleCollider.xMax + xDelta;
+			probe.x = collisionBox.rectangleCollider.xMax + xDelta;
 
-			cellValue = tilemap.GetTileIdAtPosition(vector, 0);
+			cellValue = tilemap.GetTileIdAtPosition(probe, 0);
 
 			if (cellValue > -1) { //Check it isn't the same piece of floor.
 
 				int _x, _y;
-				tilemap.GetTileAtPosition(vector, out _x, out _y);
+				tilemap.GetTileAtPosition(probe, out _x, out _y);
 				if (_y != yC) { continue; }
 
 				//I found there was no reason to Floor so I removed it.
 				Vector3 pos = tilemap.GetTilePosition(_x, _y);
-				tileWorldPos.Set(pos.x, pos.y, 16, 16);
+				tileRect.Set(pos.x, pos.y, 16, 16);
 
 				contactPoints.right = true;
 				contactPoints.canGrabWall = true;
