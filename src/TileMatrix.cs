@@ -101,7 +101,7 @@ public class CharTileMatrix
 
     public void ConvertIndexToPosition(int indexC, out int x, out int y)
     {
-        y = Mathf.FloorToInt((float)indexC / (float)width);
+        y = Mathf.FloorToInt((float)indexC / width);
         x = indexC - y * width;
     }
 
@@ -112,7 +112,6 @@ public class CharTileMatrix
 
     public void AddChunk(int xStart, int yStart, CharTileMatrix tileMat)
     {
-        char[] m = tileMat.matrix;
         // A chunk that crosses the right or bottom edge is skipped entirely. Negative starts are
         // not checked.
         if (xStart + tileMat.width > width || yStart + tileMat.height > height)
@@ -132,7 +131,6 @@ public class CharTileMatrix
 
     public void AddChunkInverted(int xStart, int yStart, CharTileMatrix tileMat)
     {
-        char[] m = tileMat.matrix;
         // yStart 0 places the chunk on the bottom rows: height 20 and chunk height 5 give rows
         // 15–19. Only a yStart of 0 or less passes the check; -3 gives rows 12–16.
         int yStartInvert = height - tileMat.height + yStart;
@@ -243,7 +241,7 @@ public class TileMatrix
 
     public void ConvertIndexToPosition(int indexC, out int x, out int y)
     {
-        y = Mathf.FloorToInt((float)indexC / (float)width);
+        y = Mathf.FloorToInt((float)indexC / width);
         x = indexC - y * width;
     }
 
@@ -254,7 +252,6 @@ public class TileMatrix
 
     public void AddChunk(int xStart, int yStart, TileMatrix tileMat)
     {
-        int[] m = tileMat.matrix;
         if (xStart + tileMat.width > width || yStart + tileMat.height > height)
         {
             return;
@@ -272,7 +269,6 @@ public class TileMatrix
 
     public void AddChunkInverted(int xStart, int yStart, TileMatrix tileMat)
     {
-        int[] m = tileMat.matrix;
         // Uses the same bottom-anchored placement as CharTileMatrix.AddChunkInverted.
         int yStartInvert = height - tileMat.height + yStart;
         if (xStart + tileMat.width > width || yStartInvert + tileMat.height > height)
