@@ -30,12 +30,12 @@ public class BaseAreaGenerator {
 
 	public List<RoomChunk> InitChunks() {
 
-		List<RoomChunk> chnksn = new List<RoomChunk>();
+		List<RoomChunk> chunks = new List<RoomChunk>();
 		// The whole area matrix is sized in tiles, so it must be rebuilt whenever the room counts
 		// or room sizes change before a build.
 		charTileMatrix = new CharTileMatrix(wWidth * tWidth, wHeight * tHeight);
 		
-		return chnksn;
+		return chunks;
 	}
 
 	//Uses the enemy rooms and the empty rooms to build an area with empty percent defining what
@@ -47,10 +47,10 @@ public class BaseAreaGenerator {
 
 		// Templates are separated by '.', so a template body must never contain a dot; empty
 		// pieces from trailing dots are dropped.
-		var templatesArráyEmpty = emptyRooms.text.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+		var templatesArrayEmpty = emptyRooms.text.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 		var templatesArrayEnemy = enemyRooms.text.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 
-		GenerateChunksEx(emptyPercent, templatesArráyEmpty, templatesArrayEnemy);
+		GenerateChunksEx(emptyPercent, templatesArrayEmpty, templatesArrayEnemy);
 
 		AddPlayerAndExit(invertPE);
 
@@ -164,15 +164,15 @@ public class BaseAreaGenerator {
 		for (int i = 0; i < amountOfExpCrates; i++) {
 			// Picks a room index along the top row only, since rooms are added column by column
 			// and indexes below wWidth are the y = 0 rooms of the first columns.
-			int n1 = Mathf.Clamp(Mathf.CeilToInt(UnityEngine.Random.Range(0.12f, 0.89f) * wWidth), 0, wWidth - 1);
+			int room = Mathf.Clamp(Mathf.CeilToInt(UnityEngine.Random.Range(0.12f, 0.89f) * wWidth), 0, wWidth - 1);
 
 			// With one column the clamp already gives 0; this keeps the result fixed regardless of
 			// the random value.
 			if (wWidth == 1) {
-				n1 = 0;
+				room = 0;
 			}
 
-			AddExpCrate(n1);
+			AddExpCrate(room);
 		}
 
 		CompleteBuild();
@@ -193,12 +193,12 @@ public class BaseAreaGenerator {
 	}
 
 	//Generates the rooms picking a random template for each one.
-	public void GenerateChunks(string[] templatesN) {
+	public void GenerateChunks(string[] templates) {
 
 		// An empty template array makes Random.Range return 0 and the index throws, so at least
 		// one template is required.
-		int i = UnityEngine.Random.Range(0, templatesN.Length);
-		string template = templatesN[i];
+		int i = UnityEngine.Random.Range(0, templates.Length);
+		string template = templates[i];
 		for (int x = 0; x < wWidth; x++) {
 			for (int y = 0; y < wHeight; y++) {
 
@@ -212,8 +212,8 @@ public class BaseAreaGenerator {
 				roomChunks.Add(chunk);
 
 				// Picks the next template ahead of time; the last pick is never used.
-				i = UnityEngine.Random.Range(0, templatesN.Length);
-				template = templatesN[i];
+				i = UnityEngine.Random.Range(0, templates.Length);
+				template = templates[i];
 			}
 		}
 	}
@@ -346,21 +346,21 @@ public class BaseAreaGenerator {
 	}
 
 	//Places a character on a random empty tile that has floor below it in the given room.
-	public void PlaceObjectOnGround(int ctM, char cObject) {
+	public void PlaceObjectOnGround(int room, char cObject) {
 
 		int x = 0;
 		int y = 0;
 		List<int> emptyIndexes = new List<int>();
 
 		//This searches for empty tiles with a solid tile below them.
-		for (int i = 0; i < roomChunks[ctM].roomChunks.matrix.Length; i++) {
+		for (int i = 0; i < roomChunks[room].roomChunks.matrix.Length; i++) {
 
-			roomChunks[ctM].roomChunks.ConvertIndexToPosition(i, out x, out y);
+			roomChunks[room].roomChunks.ConvertIndexToPosition(i, out x, out y);
 
 			// A spot qualifies only if it is '-' and the tile one row below in the matrix is '1';
 			// the bottom row never qualifies.
-			if (y + 1 < roomChunks[ctM].roomChunks.height && roomChunks[ctM].roomChunks.GetTile(x, y + 1) == '1'
-				&& roomChunks[ctM].roomChunks.GetTile(x, y) == '-') {
+			if (y + 1 < roomChunks[room].roomChunks.height && roomChunks[room].roomChunks.GetTile(x, y + 1) == '1'
+				&& roomChunks[room].roomChunks.GetTile(x, y) == '-') {
 
 				emptyIndexes.Add(i);
 			}
@@ -371,9 +371,9 @@ public class BaseAreaGenerator {
 		//Pick one of the empty tiles with floor beneath it to put the character
 		if(emptyIndexes.Count > 0) {
 
-			int n1 = UnityEngine.Random.Range(0, emptyIndexes.Count);
+			int pick = UnityEngine.Random.Range(0, emptyIndexes.Count);
 
-			roomChunks[ctM].roomChunks.SetTile(cObject, emptyIndexes[n1]);
+			roomChunks[room].roomChunks.SetTile(cObject, emptyIndexes[pick]);
 		}
 
 	}
@@ -462,9 +462,9 @@ public class BaseAreaGenerator {
 
 	}
 
-	public void SetTilemap(int _x, int _y, int slayer, int value) {
+	public void SetTilemap(int _x, int _y, int layer, int value) {
 
-		tileMap.SetTile(_x + (iX * tWidth), charTileMatrix.height - _y + (iY * tHeight), slayer, value);
+		tileMap.SetTile(_x + (iX * tWidth), charTileMatrix.height - _y + (iY * tHeight), layer, value);
 
 	}
 
@@ -475,12 +475,12 @@ public class BaseAreaGenerator {
 	}
 
 	//Gets the coordinates of a array index.
-	public void GetPosition(int indexN, out int _x, out int _y) {
+	public void GetPosition(int index, out int _x, out int _y) {
 		int w = charTileMatrix.width;
 
 		//Divide result is cast to int and rounded down(floor).
-		_y = Mathf.FloorToInt((indexN / w));
-		_x = indexN - _y * w;
+		_y = Mathf.FloorToInt((index / w));
+		_x = index - _y * w;
 
 	}
 
@@ -502,22 +502,22 @@ public class BaseAreaGenerator {
 	//Logs the matrix row by row and returns it as a single line.
 	public string DrawMatrix(int width, int height, char[] matrix) {
 
-		string cM = String.Empty;
-		string cMneLn = String.Empty;
+		string lines = String.Empty;
+		string oneLine = String.Empty;
 
 		for (int i = 0; i < width * height; i++) {
-			cM += matrix[i];
-			cMneLn += matrix[i];
+			lines += matrix[i];
+			oneLine += matrix[i];
 			int y = Mathf.FloorToInt((i / width));
 			int x = i - y * width;
 
 			if ((x + 1) == width) {
-				cM += "\n";
+				lines += "\n";
 			}
 		}
 
-		Debug.Log(cM);
-		return cMneLn;
+		Debug.Log(lines);
+		return oneLine;
 
 	}
 }
