@@ -221,8 +221,6 @@ public class BaseAreaGenerator {
 	//Create all the rooms using two different lists of templates at once.
 	public void GenerateChunksEx(float emptyPercent, string[] emptyTemplates, string[] enemyTemplates) {
 
-		int[] n1 = new int[wWidth * wHeight];
-
 		// For example 6 rooms at 0.5 gives 3 empty rooms at most; the first room always takes one
 		// of them.
 		int emptyCountdown = Mathf.CeilToInt(wWidth * wHeight * emptyPercent);
@@ -427,7 +425,7 @@ public class BaseAreaGenerator {
 
 		for (int i = 0; i < charTileMatrix.matrix.Length; i++) {
 			// Integer division already floors for non-negative indexes.
-			int _y = Mathf.FloorToInt((float)(i / charTileMatrix.width));
+			int _y = Mathf.FloorToInt(i / charTileMatrix.width);
 			int _x = i - _y * charTileMatrix.width;
 
 
