@@ -208,7 +208,7 @@ public class BaseAreaGenerator {
 				// Line breaks are stripped so the template reads as one run of tWidth * tHeight
 				// characters.
 				template = RemoveLineEndings(template);
-				chunk.roomChunks = CharTileMatrix.ConvertStringToMatrix(tWidth, tHeight, template);
+				chunk.tiles = CharTileMatrix.ConvertStringToMatrix(tWidth, tHeight, template);
 				roomChunks.Add(chunk);
 
 				// Picks the next template ahead of time; the last pick is never used.
@@ -251,7 +251,7 @@ public class BaseAreaGenerator {
 				chunk.y = y;
 				template = RemoveLineEndings(template);
 				Debug.Log(i);
-				chunk.roomChunks = CharTileMatrix.ConvertStringToMatrix(tWidth, tHeight, template);
+				chunk.tiles = CharTileMatrix.ConvertStringToMatrix(tWidth, tHeight, template);
 				roomChunks.Add(chunk);
 
 			}
@@ -267,7 +267,7 @@ public class BaseAreaGenerator {
 		for (int i = 0; i < roomChunks.Count; i++) {
 
 			// Room y grows upward while matrix rows grow downward, so the row offset is flipped.
-			charTileMatrix.AddChunk(roomChunks[i].x * tWidth, (wHeight - roomChunks[i].y - 1) * tHeight, roomChunks[i].roomChunks);
+			charTileMatrix.AddChunk(roomChunks[i].x * tWidth, (wHeight - roomChunks[i].y - 1) * tHeight, roomChunks[i].tiles);
 
 		}
 
@@ -325,8 +325,8 @@ public class BaseAreaGenerator {
 
 			// Writes only into the first and last rooms in the list, so it must run after the
 			// chunks are generated and before they are copied to the map.
-			roomChunks[0].roomChunks.SetTile('1', 0, y);
-			roomChunks[roomChunks.Count - 1].roomChunks.SetTile('1', tWidth - 1, y);
+			roomChunks[0].tiles.SetTile('1', 0, y);
+			roomChunks[roomChunks.Count - 1].tiles.SetTile('1', tWidth - 1, y);
 
 		}
 
@@ -337,7 +337,7 @@ public class BaseAreaGenerator {
 
 		for (int i = 0; i < roomChunks.Count; i++) {
 
-			SpawnObject(roomChunks[i].roomChunks, roomChunks[i].x, roomChunks[i].y);
+			SpawnObject(roomChunks[i].tiles, roomChunks[i].x, roomChunks[i].y);
 
 		}
 
@@ -351,14 +351,14 @@ public class BaseAreaGenerator {
 		List<int> emptyIndexes = new List<int>();
 
 		//This searches for empty tiles with a solid tile below them.
-		for (int i = 0; i < roomChunks[room].roomChunks.matrix.Length; i++) {
+		for (int i = 0; i < roomChunks[room].tiles.matrix.Length; i++) {
 
-			roomChunks[room].roomChunks.ConvertIndexToPosition(i, out x, out y);
+			roomChunks[room].tiles.ConvertIndexToPosition(i, out x, out y);
 
 			// A spot qualifies only if it is '-' and the tile one row below in the matrix is '1';
 			// the bottom row never qualifies.
-			if (y + 1 < roomChunks[room].roomChunks.height && roomChunks[room].roomChunks.GetTile(x, y + 1) == '1'
-				&& roomChunks[room].roomChunks.GetTile(x, y) == '-') {
+			if (y + 1 < roomChunks[room].tiles.height && roomChunks[room].tiles.GetTile(x, y + 1) == '1'
+				&& roomChunks[room].tiles.GetTile(x, y) == '-') {
 
 				emptyIndexes.Add(i);
 			}
@@ -371,7 +371,7 @@ public class BaseAreaGenerator {
 
 			int pick = UnityEngine.Random.Range(0, emptyIndexes.Count);
 
-			roomChunks[room].roomChunks.SetTile(cObject, emptyIndexes[pick]);
+			roomChunks[room].tiles.SetTile(cObject, emptyIndexes[pick]);
 		}
 
 	}
@@ -525,22 +525,22 @@ public class BaseAreaGenerator {
 /// </summary>
 public class RoomChunk {
 
-	public CharTileMatrix roomChunks;
+	public CharTileMatrix tiles;
 	public int x, y;
 
 	public RoomChunk(int _x, int _y, int _width, int _height) {
-		roomChunks = new CharTileMatrix(_width, _height);
+		tiles = new CharTileMatrix(_width, _height);
 	}
 
 	public int Width {
 		get {
-			return roomChunks.width;
+			return tiles.width;
 		}
 	}
 
 	public int Height {
 		get {
-			return roomChunks.height;
+			return tiles.height;
 		}
 	}
 
