@@ -10,7 +10,7 @@ public class Murtle : MonoBehaviour
     public ArcadeBody arcadeBody;
 
 
-    private float waitDealy;
+    private float waitTimer;
     private string state;
 
     private float postStun;
@@ -74,11 +74,11 @@ public class Murtle : MonoBehaviour
         if(lastFacing != facing)
         {
             // This uses StateDispatcher.scaledtimeStep, not the gameLoop step the stun timer uses.
-            waitDealy += StateDispatcher.scaledtimeStep;
-            if(waitDealy > 0.3f)
+            waitTimer += StateDispatcher.scaledtimeStep;
+            if(waitTimer > 0.3f)
             {
                 arcadeBody.tk2dSpriteAnimator.Play(walkAnime);
-                waitDealy = 0;
+                waitTimer = 0;
                 lastFacing = facing;
             }
             else

@@ -47,11 +47,11 @@ public class QuickDropper : MonoBehaviour
                 y--;
             }else
             {
-                Vector3 housePosition = StateDispatcher.gameLoop.tilemap.GetTilePosition(x, y);
+                Vector3 tilePosition = StateDispatcher.gameLoop.tilemap.GetTilePosition(x, y);
 
                 // Despite the name, this holds the world y of the first solid tile below, used as
                 // a height threshold.
-                maxYDistanceToPlayer = housePosition.y;
+                maxYDistanceToPlayer = tilePosition.y;
                 break;
             }
 
