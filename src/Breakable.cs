@@ -16,7 +16,7 @@ public class Breakable : MonoBehaviour
 	}
 
 	private void OnDead(){
-		PlayerController p = FindObjectOfType<PlayerController>();
+		PlayerController player = FindObjectOfType<PlayerController>();
 
 		if(typeDrop == "gems") {
 			StateDispatcher.DropGemLoot(transform.position, drops);
@@ -27,10 +27,10 @@ public class Breakable : MonoBehaviour
 
 		// Knock-back runs only when the crate lies above the player; otherwise it breaks at once
 		// without moving.
-		if(-(p.transform.position - transform.position).normalized.y > 0){
+		if(-(player.transform.position - transform.position).normalized.y > 0){
 			// SetRelative adds this offset, 25 units away from the player, to the current position
 			// over 0.1 seconds.
-			transform.DOLocalMove(-(p.transform.position - transform.position).normalized*25, 0.1f).SetRelative().OnComplete(DestroyAfterTween);
+			transform.DOLocalMove(-(player.transform.position - transform.position).normalized*25, 0.1f).SetRelative().OnComplete(DestroyAfterTween);
 		}else{
 			DestroyAfterTween();
 		}

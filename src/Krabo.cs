@@ -110,10 +110,10 @@ public class Krabo : MonoBehaviour
         {
             // The return direction is worked out once when the hold ends. If the thrower moves
             // afterwards, the boomerang misses it and never gets within 3 units.
-            Vector3 directions = (transform.position - kraboBoomerang.transform.position);
-            directions.Normalize();
-            kraboBoomerang.velocity.x = directions.x * boomSpeed;
-            kraboBoomerang.velocity.y = directions.y * boomSpeed;
+            Vector3 returnDirection = (transform.position - kraboBoomerang.transform.position);
+            returnDirection.Normalize();
+            kraboBoomerang.velocity.x = returnDirection.x * boomSpeed;
+            kraboBoomerang.velocity.y = returnDirection.y * boomSpeed;
             timer = Time.time;
 
             state = "BOOMCOMEBACK";

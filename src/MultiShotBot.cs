@@ -20,7 +20,7 @@ public class MultiShotBot : MonoBehaviour
 
 	public string dieAnime;
 
-	private float delay;
+	private float timer;
 
     private Vector3 direction;
 
@@ -61,13 +61,13 @@ public class MultiShotBot : MonoBehaviour
     {
         if(state == "idle")
         {
-            if(delay > 0.4f)
+            if(timer > 0.4f)
             {
                 state = "preshot";
                 bulletsShot = 0;
                 // This player direction is stored but the volley never uses it.
                 direction = playerController.transform.position - transform.position;
-                delay = 0;
+                timer = 0;
             }
         }
         else if(state == "preshot")
@@ -79,29 +79,29 @@ public class MultiShotBot : MonoBehaviour
         {
             // A wait of about 0.28 seconds after the shoot animation starts lets the shots line up
             // with it.
-            if(delay > 0.281f)
+            if(timer > 0.281f)
             {
                 for (int i = 0; i < 4; i++)
                 {
                     LinearProjectile projectile = StateDispatcher.gameLoop.projectileFactory.GetNewGameObject<LinearProjectile>(uniqueId);
                     projectile.Launch(launchSpot.transform.position, directions[i]);
                 }
-                delay = 0;
+                timer = 0;
                 curDir = 0;
                 state = "cooloff";
-                delay = 0;
+                timer = 0;
 				arcadeBody.tk2dSpriteAnimator.Play(idleAnime);
 			}
         }
         else if (state == "cooloff")
         {
-            if (delay > 2.3f)
+            if (timer > 2.3f)
             {
                 state = "idle";
             }
         }
         // The timer runs in every state, so each state's wait is counted from the last reset to
         // zero.
-        delay += StateDispatcher.gameLoop.scaledTimeStep;
+        timer += StateDispatcher.gameLoop.scaledTimeStep;
     }
 }

@@ -14,7 +14,7 @@ public class ShieldFerg : MonoBehaviour
 
 	float postStun;
 
-	float duration;
+	float turnInterval;
 
 	float randomdirectiontimer;
 
@@ -34,7 +34,7 @@ public class ShieldFerg : MonoBehaviour
 		postStun = 6;
 
 		randomdirectiontimer = 0;
-		duration = Random.Range (2.2f, 4f);
+		turnInterval = Random.Range (2.2f, 4f);
 
 		arcadeBody.deathAnime = "ShieldFergDie";
 
@@ -75,8 +75,8 @@ public class ShieldFerg : MonoBehaviour
 				arcadeBody.MoveStepHorizontal (StateDispatcher.gameLoop.scaledTimeStep);
 			} else {
 				randomdirectiontimer += StateDispatcher.gameLoop.scaledTimeStep;
-				if (randomdirectiontimer > duration) {
-					duration = Random.Range (2.2f, 4f);
+				if (randomdirectiontimer > turnInterval) {
+					turnInterval = Random.Range (2.2f, 4f);
 					randomdirectiontimer = 0;
 					facing *= -1;
 					arcadeBody.spriteGroup.transform.localScale = new Vector3 (facing, 1, 1);
