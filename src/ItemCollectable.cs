@@ -10,12 +10,12 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 	public tk2dSprite itemSprite;
 	public bool dead;
 	public SpawnEmployee owner;
-	float timeBeforePickUp = 0;
+	float launchTime = 0;
 	ArcadeBody arcadeBody;
 	PlayerController playerController;
 	float startBounce;
 	float rotSpeed;
-	float delayTimer;
+	float spawnTime;
 	public float disappearTime = 5;
 
 	void Awake() {
@@ -40,9 +40,9 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 
 		// Toggles the sprite every update during the last second before disappearTime, so the
 		// pickup blinks before it goes.
-		if(StateDispatcher.fixedElapsedTime - delayTimer > disappearTime - 1) { arcadeBody.spriteGroup.gameObject.SetActive(!arcadeBody.spriteGroup.gameObject.activeInHierarchy); }
+		if(StateDispatcher.fixedElapsedTime - spawnTime > disappearTime - 1) { arcadeBody.spriteGroup.gameObject.SetActive(!arcadeBody.spriteGroup.gameObject.activeInHierarchy); }
 
-		if(StateDispatcher.fixedElapsedTime - delayTimer > disappearTime) {
+		if(StateDispatcher.fixedElapsedTime - spawnTime > disappearTime) {
 			owner.DisableSpawn(this);
 		}
 	}
@@ -50,18 +50,18 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 	public void Collect() {
 		// Pickup is refused for 0.8 s after spawning or launching, so a freshly swapped item is
 		// not grabbed straight back.
-		if(Time.time - timeBeforePickUp > 0.8f) {
+		if(Time.time - launchTime > 0.8f) {
 			
-			string currentHave = StateDispatcher.usableItemProvider.ActiveItem();
+			string heldItem = StateDispatcher.usableItemProvider.ActiveItem();
 			StateDispatcher.audioManager.PlayOneShot("ItemPick");
-			if(currentHave == string.Empty) {
+			if(heldItem == string.Empty) {
 				owner.DisableSpawn(this); 
 				StateDispatcher.usableItemProvider.PickUpItem(itemKey);
 			} else {
 				// The new key must be handed over before itemKey is overwritten with the held
 				// item's key.
 				StateDispatcher.usableItemProvider.PickUpItem(itemKey);
-				itemKey = currentHave;
+				itemKey = heldItem;
 				UsableItemProvider.Categories currentCategory = StateDispatcher.usableItemProvider.usableItems[itemKey].category;
 				string currentSprite = StateDispatcher.usableItemProvider.usableItems[itemKey].displayBoxName;
 				itemSprite.SetSprite(currentSprite);
@@ -71,19 +71,19 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 	}
 
 	public void CloneInto() {
-		string currentHave = StateDispatcher.usableItemProvider.ActiveItem();
-		itemKey = currentHave;
+		string heldItem = StateDispatcher.usableItemProvider.ActiveItem();
+		itemKey = heldItem;
 		Launch();
 	}
 
 	public void Launch() {
-		timeBeforePickUp = Time.time;
+		launchTime = Time.time;
 		Vector2 launchDir = Vector2.one;
 		// +1 when the player is to the left, so the throw goes away from the player; Mathf.Sign(0)
 		// is 1, so a player directly above gives -1.
-		float i = -Mathf.Sign(playerController.transform.position.x - transform.position.x);
+		float awayFromPlayer = -Mathf.Sign(playerController.transform.position.x - transform.position.x);
 		launchDir.y *= 1;
-		launchDir.x *= 1 * i;
+		launchDir.x *= 1 * awayFromPlayer;
 		// Gives (±300, 300), a 45° throw.
 		arcadeBody.velocity = launchDir * 300;
 		arcadeBody.MovePosition(arcadeBody.transform.position + Vector3.up * 2);
@@ -92,18 +92,18 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 	}
 
 	public void LaunchRandom() {
-		timeBeforePickUp = Time.time;
+		launchTime = Time.time;
 		Vector2 launchDir = Vector2.one;
-		float i = -Mathf.Sign(playerController.transform.position.x - transform.position.x);
+		float awayFromPlayer = -Mathf.Sign(playerController.transform.position.x - transform.position.x);
 		// The vertical factor lies in [-1, 1], so this throw can also go downward.
 		launchDir.y *= Random.Range(-1f,1f);
-		launchDir.x *= 1 * i;
+		launchDir.x *= 1 * awayFromPlayer;
 		arcadeBody.velocity = launchDir * 200;
 		arcadeBody.MovePosition(arcadeBody.transform.position + Vector3.up * 2);
 	}
 
 	public void LaunchVertical() {
-		timeBeforePickUp = Time.time;
+		launchTime = Time.time;
 		// Away from the player, with horizontal cut to 30% and vertical forced upward; e.g. (0.8,
 		// -0.6) gives (0.24, 0.6) * 180 = (43.2, 108).
 		Vector2 launchDir = (transform.position - playerController.transform.position).normalized;
@@ -115,8 +115,8 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 	void Reset() {
 		gameObject.SetActive(true);
 		arcadeBody.spriteGroup.gameObject.SetActive(true);
-		timeBeforePickUp = Time.time;
-		delayTimer = StateDispatcher.fixedElapsedTime;
+		launchTime = Time.time;
+		spawnTime = StateDispatcher.fixedElapsedTime;
 		// With useCurrent the assigned itemKey is kept; otherwise a key is rolled from drop chart
 		// "f".
 		if(!useCurrent) {

@@ -12,8 +12,8 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 	ArcadeBody arcadeBody;
 	float startBounce;
 	float rotSpeed;
-	float delay;
-	float disapearDelay;
+	float spawnTime;
+	float disappearStart;
 	public float disappearTime = 3.1f;
 
 	void Awake() {
@@ -41,7 +41,7 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 
 		// After 0.7 s, a pickup within 21 units horizontally, or any pickup when cashcharm or
 		// magnet is held, flies through tiles to the player at 220 units per scaled second.
-		if(StateDispatcher.fixedElapsedTime - delay > 0.7f) {
+		if(StateDispatcher.fixedElapsedTime - spawnTime > 0.7f) {
 			bool hasMag = StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("cashcharm") || StateDispatcher.usableItemProvider.HasItem("magnet");
 			if(Mathf.Abs(playerController.transform.position.x - transform.position.x) < 21 || hasMag) {
 				arcadeBody.noCollideTilemap = true;
@@ -51,16 +51,16 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 			}
 		}
 
-		if(StateDispatcher.fixedElapsedTime - disapearDelay > disappearTime - 1) { 
+		if(StateDispatcher.fixedElapsedTime - disappearStart > disappearTime - 1) { 
 			arcadeBody.spriteGroup.gameObject.SetActive(!arcadeBody.spriteGroup.gameObject.activeInHierarchy); 
 		}
 
-		if(StateDispatcher.fixedElapsedTime - disapearDelay > disappearTime) { owner.DisableSpawn(this); }
+		if(StateDispatcher.fixedElapsedTime - disappearStart > disappearTime) { owner.DisableSpawn(this); }
 	}
 
 	public void Collect() {
 		// Same 0.7 s gate as the homing, so it cannot be collected as it pops out.
-		if(StateDispatcher.fixedElapsedTime - delay > 0.7f) {
+		if(StateDispatcher.fixedElapsedTime - spawnTime > 0.7f) {
 			if(key == "gems") {
 				StateDispatcher.playerUpgradeProvider.attributeProvider.Gems += float_variable;
 				StateDispatcher.audioManager.PlayOneShot("COinPickUp2");
@@ -84,7 +84,7 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 		gameObject.SetActive(true);
 		arcadeBody.spriteGroup.gameObject.SetActive(true);
 		dead = false;
-		delay = StateDispatcher.fixedElapsedTime;
+		spawnTime = StateDispatcher.fixedElapsedTime;
 		// Integer Random.Range excludes the max: x speed is 50–179 with a random sign, y is
 		// 50–209.
 		arcadeBody.velocity.x = Random.Range(50, 180) * (Random.Range(0f,1f) < 0.5 ? 1 : -1);
@@ -92,7 +92,7 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 		// E.g. y = 200 gives bounces of 150, then 130.5, 113.5…
 		startBounce = arcadeBody.velocity.y * 0.75f;
 		rotSpeed = Random.Range(80,200) * Random.Range(0f,1f) < 0.5? -1 : 1;
-		disapearDelay = StateDispatcher.fixedElapsedTime;
+		disappearStart = StateDispatcher.fixedElapsedTime;
 		arcadeBody.noCollideTilemap = false;
 	}
 
