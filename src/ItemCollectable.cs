@@ -62,17 +62,14 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 				// item's key.
 				StateDispatcher.usableItemProvider.PickUpItem(itemKey);
 				itemKey = heldItem;
-				UsableItemProvider.Categories currentCategory = StateDispatcher.usableItemProvider.usableItems[itemKey].category;
-				string currentSprite = StateDispatcher.usableItemProvider.usableItems[itemKey].displayBoxName;
-				itemSprite.SetSprite(currentSprite);
+				itemSprite.SetSprite(StateDispatcher.usableItemProvider.usableItems[itemKey].displayBoxName);
 				Launch();
 			}
 		}
 	}
 
 	public void CloneInto() {
-		string heldItem = StateDispatcher.usableItemProvider.ActiveItem();
-		itemKey = heldItem;
+		itemKey = StateDispatcher.usableItemProvider.ActiveItem();
 		Launch();
 	}
 
@@ -87,8 +84,7 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 		// Gives (±300, 300), a 45° throw.
 		arcadeBody.velocity = launchDir * 300;
 		arcadeBody.MovePosition(arcadeBody.transform.position + Vector3.up * 2);
-		EffectsManager eff = FindObjectOfType<EffectsManager>();
-		eff.SpawnMainExplosion (transform.position, "BlueFastGrab", 1); 
+		FindObjectOfType<EffectsManager>().SpawnMainExplosion(transform.position, "BlueFastGrab", 1);
 	}
 
 	public void LaunchRandom() {
@@ -121,9 +117,7 @@ public class ItemCollectable : MonoBehaviour, ICollect, ISpawnThis {
 		// "f".
 		if(!useCurrent) {
 			itemKey = StateDispatcher.usableItemProvider.DropChartItem("f");
-			UsableItemProvider.Categories c = StateDispatcher.usableItemProvider.usableItems[itemKey].category;
-			string sp = StateDispatcher.usableItemProvider.usableItems[itemKey].displayBoxName;
-			itemSprite.SetSprite(sp);
+			itemSprite.SetSprite(StateDispatcher.usableItemProvider.usableItems[itemKey].displayBoxName);
 		}
 		dead = false;
 	}

@@ -45,7 +45,6 @@ public class UniqueCollectable : MonoBehaviour, ICollect, ISpawnThis {
 			bool hasMag = StateDispatcher.playerUpgradeProvider.powerUpsProvider.HasPowerUp("cashcharm") || StateDispatcher.usableItemProvider.HasItem("magnet");
 			if(Mathf.Abs(playerController.transform.position.x - transform.position.x) < 21 || hasMag) {
 				arcadeBody.noCollideTilemap = true;
-				Vector3 vecD = (playerController.transform.position - arcadeBody.transform.position).normalized;
 				arcadeBody.velocity = Vector3.zero;
 				arcadeBody.MovePosition(Vector3.MoveTowards(arcadeBody.transform.position, playerController.transform.position, StateDispatcher.scaledtimeStep * 220));
 			}
