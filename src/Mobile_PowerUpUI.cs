@@ -22,16 +22,16 @@ public class Mobile_PowerUpUI : MonoBehaviour
 
     int currentIndexVRI;
     /// <summary>
-    /// Reads and writes pwri at currentIndexVRI, so it is only valid after OpenShop has filled
-    /// pwri.
+    /// Reads and writes requests at currentIndexVRI, so it is only valid after OpenShop has filled
+    /// requests.
     /// </summary>
     public PowerUpRequestItem CurrentVRI
     {
-        get {return pwri[currentIndexVRI];}
-        set {pwri[currentIndexVRI] = value;}
+        get {return requests[currentIndexVRI];}
+        set {requests[currentIndexVRI] = value;}
     }
 
-    List<PowerUpRequestItem> pwri;
+    List<PowerUpRequestItem> requests;
 
     int current;
     float timer;
@@ -56,7 +56,7 @@ public class Mobile_PowerUpUI : MonoBehaviour
         // Init must run before OpenShop, which reads the power-up provider.
         StateDispatcher.Init();
 
-        // Order matters: OpenShop builds pwri, and both DisplayCorrectedNames and
+        // Order matters: OpenShop builds requests, and both DisplayCorrectedNames and
         // FirstItemSelected index into it.
         OpenShop();
         current = 0;
@@ -126,10 +126,10 @@ public class Mobile_PowerUpUI : MonoBehaviour
 
     public void DisplayCorrectedNames()
     {
-        // Needs at least pwri.Count buttons. The listener lines below also assume four buttons.
-        for(int ii = 0; ii < pwri.Count; ii++)
+        // Needs at least requests.Count buttons. The listener lines below also assume four buttons.
+        for(int ii = 0; ii < requests.Count; ii++)
         {
-            buyButtons[ii].displayBox.sprite = mainAtlas.GetSprite(pwri[ii].displayBoxName);
+            buyButtons[ii].displayBox.sprite = mainAtlas.GetSprite(requests[ii].displayBoxName);
         }
 
         buyButtons[0].buttonAdapter.onUp.AddListener(FirstItemSelected);
@@ -150,41 +150,41 @@ public class Mobile_PowerUpUI : MonoBehaviour
         // below throws.
         string[] chartedUpgrades = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetChartedUpgrades();
 
-        pwri = new List<PowerUpRequestItem>();
+        requests = new List<PowerUpRequestItem>();
 
-        PowerUpRequestItem temp  = new PowerUpRequestItem();
+        PowerUpRequestItem request  = new PowerUpRequestItem();
 
-        temp.name = chartedUpgrades[0];
-        temp.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[0]].description;
-        temp.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[0]].displayBoxName;
+        request.name = chartedUpgrades[0];
+        request.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[0]].description;
+        request.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[0]].displayBoxName;
         // Every entry buys through GetPowerUp, which is passed the entry itself.
-        temp.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        request.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
 
-        pwri.Add(temp);
+        requests.Add(request);
 
-        temp  = new PowerUpRequestItem();
-        temp.name = chartedUpgrades[1];
-        temp.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[1]].description;
-        temp.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[1]].displayBoxName;
-        temp.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        request  = new PowerUpRequestItem();
+        request.name = chartedUpgrades[1];
+        request.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[1]].description;
+        request.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[1]].displayBoxName;
+        request.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
 
-        pwri.Add(temp);
+        requests.Add(request);
 
-        temp  = new PowerUpRequestItem();
-        temp.name = chartedUpgrades[2];
-        temp.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[2]].description;
-        temp.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[2]].displayBoxName;
-        temp.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        request  = new PowerUpRequestItem();
+        request.name = chartedUpgrades[2];
+        request.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[2]].description;
+        request.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[2]].displayBoxName;
+        request.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
 
-        pwri.Add(temp);
+        requests.Add(request);
 
-        temp  = new PowerUpRequestItem();
-        temp.name = chartedUpgrades[3];
-        temp.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[3]].description;
-        temp.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[3]].displayBoxName;
-        temp.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        request  = new PowerUpRequestItem();
+        request.name = chartedUpgrades[3];
+        request.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[3]].description;
+        request.displayBoxName = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedUpgrades[3]].displayBoxName;
+        request.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
 
-        pwri.Add(temp);
+        requests.Add(request);
 
     }
 
@@ -233,12 +233,12 @@ public class Mobile_PowerUpUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The parameter hides the pwri field, so only the item passed in is used.
+    /// Shows the item passed in, not necessarily the one at currentIndexVRI.
     /// </summary>
-    public void UpadateNameAndDesc(PowerUpRequestItem pwri)
+    public void UpadateNameAndDesc(PowerUpRequestItem request)
     {
-        powerName.text = pwri.name;
-        powerDescription.text = pwri.description;
+        powerName.text = request.name;
+        powerDescription.text = request.description;
     }
 
     public void BuyItem()
@@ -256,8 +256,8 @@ public class Mobile_PowerUpUI : MonoBehaviour
         gotItemDisplay.sprite = mainAtlas.GetSprite(CurrentVRI.displayBoxName);
 
         // Counts this power-up toward the game-over tally.
-        HighScoreManager hsm = FindObjectOfType<HighScoreManager>();
-        hsm.CollectPowerUp();
+        HighScoreManager highScoreManager = FindObjectOfType<HighScoreManager>();
+        highScoreManager.CollectPowerUp();
 
         StartCoroutine(Redirect());
     }

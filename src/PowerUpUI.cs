@@ -19,18 +19,18 @@ public class PowerUpUI : MonoBehaviour
     int currentIndexVRI = 0;
     TitleScreenKeyActions titleScreenKeys;
     /// <summary>
-    /// Reads and writes the request at currentIndexVRI, so pwri must be filled by OpenShop before
+    /// Reads and writes the request at currentIndexVRI, so requests must be filled by OpenShop before
     /// this is touched.
     /// </summary>
     public PowerUpRequestItem CurrentVRI
     {
         set
         {
-            pwri[currentIndexVRI] = value;
+            requests[currentIndexVRI] = value;
         }
         get
         {
-            return pwri[currentIndexVRI];
+            return requests[currentIndexVRI];
         }
     }
     public float cash
@@ -41,12 +41,12 @@ public class PowerUpUI : MonoBehaviour
         }
     }
     
-    List<PowerUpRequestItem> pwri;
+    List<PowerUpRequestItem> requests;
     int current = 0;
-    InControlManager m;
+    InControlManager inControlManager;
     
     /// <summary>
-    /// OpenShop must run before DisplayCorrectedNames and ResolveIndex, since both read pwri, which
+    /// OpenShop must run before DisplayCorrectedNames and ResolveIndex, since both read requests, which
     /// OpenShop builds.
     /// </summary>
     void Start()
@@ -57,10 +57,10 @@ public class PowerUpUI : MonoBehaviour
         current = 0;
         DisplayCorrectedNames();
         ResolveIndex();
-        m = GameObject.FindObjectOfType<InControlManager>();
+        inControlManager = GameObject.FindObjectOfType<InControlManager>();
         // Input polling is switched to per-frame while this screen is up; BuyItem turns
         // fixed-update polling back on before leaving.
-        m.useFixedUpdate = false;
+        inControlManager.useFixedUpdate = false;
         timer = 0;
     }
     float timer = 0;
@@ -97,11 +97,11 @@ public class PowerUpUI : MonoBehaviour
 
     public void DisplayCorrectedNames()
     {
-        // Indexes powersName by pwri position, so powersName needs at least as many entries as
-        // pwri (four).
-        for(int a = 0; a < pwri.Count; a++)
+        // Indexes powersName by request position, so powersName needs at least as many entries as
+        // requests (four).
+        for(int a = 0; a < requests.Count; a++)
         {
-            powersName[a].text = pwri[a].name;
+            powersName[a].text = requests[a].name;
         }
     }
 
@@ -143,48 +143,48 @@ public class PowerUpUI : MonoBehaviour
         // Expects at least four names back, each a key of powerups; fewer entries or an unknown
         // name throws here.
         string[] chartedPick = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetChartedUpgrades();
-        pwri = new List<PowerUpRequestItem>();
-        PowerUpRequestItem hyperGem = new PowerUpRequestItem();
+        requests = new List<PowerUpRequestItem>();
+        PowerUpRequestItem firstRequest = new PowerUpRequestItem();
         
         
-        hyperGem.name = chartedPick[0];
-        hyperGem.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[0]].description;
-        hyperGem.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        firstRequest.name = chartedPick[0];
+        firstRequest.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[0]].description;
+        firstRequest.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
                     
-        pwri.Add(hyperGem);
-        PowerUpRequestItem coinMag = new PowerUpRequestItem();
+        requests.Add(firstRequest);
+        PowerUpRequestItem secondRequest = new PowerUpRequestItem();
         
         
-        coinMag.name = chartedPick[1];
-        coinMag.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[1]].description;
-        coinMag.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        secondRequest.name = chartedPick[1];
+        secondRequest.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[1]].description;
+        secondRequest.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
             
 
 
-        pwri.Add(coinMag);
-        PowerUpRequestItem prismaticSteel = new PowerUpRequestItem();
+        requests.Add(secondRequest);
+        PowerUpRequestItem thirdRequest = new PowerUpRequestItem();
         
         
-        prismaticSteel.name = chartedPick[2];
-        prismaticSteel.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[2]].description;
-        prismaticSteel.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        thirdRequest.name = chartedPick[2];
+        thirdRequest.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[2]].description;
+        thirdRequest.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
 
 
-        pwri.Add(prismaticSteel);
-        PowerUpRequestItem redlineWithItems = new PowerUpRequestItem();
+        requests.Add(thirdRequest);
+        PowerUpRequestItem fourthRequest = new PowerUpRequestItem();
 
         
-        redlineWithItems.name = chartedPick[3];
-        redlineWithItems.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[3]].description;
-        redlineWithItems.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
+        fourthRequest.name = chartedPick[3];
+        fourthRequest.description = StateDispatcher.playerUpgradeProvider.powerUpsProvider.powerups[chartedPick[3]].description;
+        fourthRequest.purchaseCallback = StateDispatcher.playerUpgradeProvider.powerUpsProvider.GetPowerUp;
             
 
-        pwri.Add(redlineWithItems);
+        requests.Add(fourthRequest);
         
         
         // Slots are re-enabled only for as many requests as were built, so items needs at least
-        // pwri.Count entries.
-        for (int a = 0; a < pwri.Count; a++)
+        // requests.Count entries.
+        for (int a = 0; a < requests.Count; a++)
         {
             items[a].gameObject.SetActive(true);
         }
@@ -219,12 +219,12 @@ public class PowerUpUI : MonoBehaviour
         DisplayVRI(CurrentVRI);
     }
 
-    public void DisplayVRI(PowerUpRequestItem pwri)
+    public void DisplayVRI(PowerUpRequestItem request)
     {
         // A bought item shows the thank-you text and leaves the select square where it was.
-        if (!pwri.bought)
+        if (!request.bought)
         {
-            itemDescriptionLabel.text = pwri.description;
+            itemDescriptionLabel.text = request.description;
             selectSquare.transform.position = items[currentIndexVRI].transform.position;
         }
         else
@@ -242,7 +242,7 @@ public class PowerUpUI : MonoBehaviour
         DisplayVRI(CurrentVRI);
         // Two gems are taken on every pick regardless of which item was chosen.
         StateDispatcher.playerUpgradeProvider.attributeProvider.Gems -= 2;
-        m.useFixedUpdate = true;
+        inControlManager.useFixedUpdate = true;
         // ClearArea is the last step, after input polling is restored, and moves the game on from
         // this screen.
         StateDispatcher.gameModeProvider.ClearArea();
