@@ -24,14 +24,14 @@ public class GameOverRoot : MonoBehaviour
 
     float counter;
 
-    private HighScoreManager hsm;
+    private HighScoreManager highScoreManager;
 
     void Start()
     {
         titleScreenKeyActions = TitleScreenKeyActions.CreateWithDefaultBindings();
 
-        // hsm must be found before ShowScores, because every total is read from it.
-        hsm = FindObjectOfType<HighScoreManager>();
+        // highScoreManager must be found before ShowScores, because every total is read from it.
+        highScoreManager = FindObjectOfType<HighScoreManager>();
         ShowScores();
 
         float randomAd = Random.Range (0f, 1f);
@@ -58,16 +58,16 @@ public class GameOverRoot : MonoBehaviour
 
         // The texts are filled while their objects are still hidden, so each line is complete when
         // ShowScoreRoutine turns it on.
-        coinNumber.text = hsm.coinBonus.ToString("000000");
-        enemiesNumber.text = hsm.enemyToll.ToString("000000");
-        powerUpNumber.text = hsm.powerUpCollected.ToString("000000");
-        clearBonusNumber.text = hsm.beatGameBonus.ToString("000000");
-        stagesNumber.text = hsm.stagesCleared.ToString("000000");
+        coinNumber.text = highScoreManager.coinBonus.ToString("000000");
+        enemiesNumber.text = highScoreManager.enemyToll.ToString("000000");
+        powerUpNumber.text = highScoreManager.powerUpCollected.ToString("000000");
+        clearBonusNumber.text = highScoreManager.beatGameBonus.ToString("000000");
+        stagesNumber.text = highScoreManager.stagesCleared.ToString("000000");
 
         // Splits total seconds into mm:ss. For example, 125 gives minutes 2 and seconds 5, shown
         // as "02:05".
-        float minutes = Mathf.Floor(hsm.totalTime / 60);
-        float seconds = Mathf.Floor(hsm.totalTime - minutes * 60);
+        float minutes = Mathf.Floor(highScoreManager.totalTime / 60);
+        float seconds = Mathf.Floor(highScoreManager.totalTime - minutes * 60);
         totalTime.text = minutes.ToString("00") + ":" + seconds.ToString("00");
 
         StartCoroutine(CounterUp());
@@ -76,16 +76,16 @@ public class GameOverRoot : MonoBehaviour
 
     IEnumerator CounterUp()
     {
-        bool passedPoint = true;
-        while(passedPoint)
+        bool counting = true;
+        while(counting)
         {
             // Adds 100 per frame, so a 5000 score takes 50 frames. The last step clamps to the
             // exact score, so no overshoot is ever shown. A score of 0 finishes in one frame.
             counter += 100f;
-            if(counter > hsm.finalScore)
+            if(counter > highScoreManager.finalScore)
             {
-                counter = hsm.finalScore;
-                passedPoint = false;
+                counter = highScoreManager.finalScore;
+                counting = false;
             }
             finalScore.text = counter.ToString("0000000");
             yield return new WaitForEndOfFrame();

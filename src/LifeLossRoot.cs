@@ -26,9 +26,9 @@ public class LifeLossRoot : MonoBehaviour
 
         livesLeft.text = "Lives x " + StateDispatcher.playerUpgradeProvider.attributeProvider.GetRuntimeValue("lives");
 
-        float rd = Random.Range(0f, 1f);
+        float adRoll = Random.Range(0f, 1f);
         // About a 90% chance of trying an ad.
-        if (rd > 0.1f) 
+        if (adRoll > 0.1f) 
         {
             Debug.Log ("Show Ad");
             if (Advertisement.IsReady())

@@ -22,10 +22,10 @@ public class MobileTitleScreenRoot : MonoBehaviour
         Application.targetFrameRate = 60;
         atTitle = true;
         placeCamera.transform.position = titleScreen;
-        SettingsAdapter check = FindObjectOfType<SettingsAdapter>();
+        SettingsAdapter existingSettings = FindObjectOfType<SettingsAdapter>();
         // Loads the data scene additively only when no SettingsAdapter exists yet, so coming back
         // to the title does not load it twice.
-        if(check == null)
+        if(existingSettings == null)
         {
             //load adio, and stuff
             SceneManager.LoadScene("Mobile_DataLoader", LoadSceneMode.Additive);
@@ -58,28 +58,28 @@ public class MobileTitleScreenRoot : MonoBehaviour
         // Shows the larger of the normal and hyper high scores; on a tie the hyper score is used.
         if (PlayerPrefs.HasKey("highscore") && PlayerPrefs.HasKey("hyperhighscore"))
         {
-            float score1 = PlayerPrefs.GetFloat("highscore");
-            float score2 = PlayerPrefs.GetFloat("hyperhighscore");
+            float highScore = PlayerPrefs.GetFloat("highscore");
+            float hyperScore = PlayerPrefs.GetFloat("hyperhighscore");
             
-            if(score1>score2)
+            if(highScore>hyperScore)
             {
-                highscoreHolder.text = "High Score\n" + score1.ToString("0000000");
+                highscoreHolder.text = "High Score\n" + highScore.ToString("0000000");
             }
             else
             {
-                highscoreHolder.text = "High Score\n" + score2.ToString("0000000");
+                highscoreHolder.text = "High Score\n" + hyperScore.ToString("0000000");
             }
         }
         else if (PlayerPrefs.HasKey("highscore"))
         {
-            float score1 = PlayerPrefs.GetFloat("highscore"); 
-            highscoreHolder.text = "High Score\n" + score1.ToString("0000000");
+            float highScore = PlayerPrefs.GetFloat("highscore"); 
+            highscoreHolder.text = "High Score\n" + highScore.ToString("0000000");
         }
         else if (PlayerPrefs.HasKey("hyperhighscore"))
         {
-            float score2 = PlayerPrefs.GetFloat("hyperhighscore");
+            float hyperScore = PlayerPrefs.GetFloat("hyperhighscore");
 
-            highscoreHolder.text = "High Score\n" + score2.ToString("0000000");
+            highscoreHolder.text = "High Score\n" + hyperScore.ToString("0000000");
         }
     }
 

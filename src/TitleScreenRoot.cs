@@ -19,7 +19,7 @@ public class TitleScreenRoot : MonoBehaviour
 
     public Texture2D happyCursor;
 
-    InControlManager inco;
+    InControlManager inControlManager;
 
     void Awake()
     {
@@ -36,8 +36,8 @@ public class TitleScreenRoot : MonoBehaviour
 
         // Creates a fresh InControl manager from Resources and polls input per frame instead of in
         // FixedUpdate.
-        inco = InControlManager.Instantiate(Resources.Load<InControlManager>("UI/InControlUI/InControl"));
-        inco.useFixedUpdate = false;
+        inControlManager = InControlManager.Instantiate(Resources.Load<InControlManager>("UI/InControlUI/InControl"));
+        inControlManager.useFixedUpdate = false;
         
         titleScreenKeyActions = TitleScreenKeyActions.CreateWithDefaultBindings();
     }
@@ -46,7 +46,7 @@ public class TitleScreenRoot : MonoBehaviour
     void Start()
     {
         // Set again in Start in case the manager's own setup ran between Awake and Start.
-        inco.useFixedUpdate = false;
+        inControlManager.useFixedUpdate = false;
         StateDispatcher.audioManager.ClearMusicState();
         StateDispatcher.audioManager.ForcePlaySong(titleScreenMusic);
     }
@@ -110,10 +110,10 @@ public class TitleScreenRoot : MonoBehaviour
         selector.transform.position = newPos;
     }
 
-    public void AutoUpdateSelector(int forcePos = 0)
+    public void AutoUpdateSelector(int menuIndex = 0)
     {
         // Snaps to the first option of the given page, so that page must have at least one option.
-        selector.transform.position = menus[forcePos].menuOptions[0].transform.position;
+        selector.transform.position = menus[menuIndex].menuOptions[0].transform.position;
     }
 
     public void GoToTwitter()
