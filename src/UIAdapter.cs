@@ -46,8 +46,8 @@ public class UIAdapter : MonoBehaviour
         {
             UsableItemProvider.Categories currentCategory =  StateDispatcher.usableItemProvider.ActiveCategory();
             this.itemIcon.gameObject.SetActive(true);
-            string displayS =  StateDispatcher.usableItemProvider.GetActiveDisplayBoxName();
-            this.itemIcon.SetSprite(displayS);
+            string displayBoxName =  StateDispatcher.usableItemProvider.GetActiveDisplayBoxName();
+            this.itemIcon.SetSprite(displayBoxName);
             if (virtualController != null)
             {
                 if (currentCategory != UsableItemProvider.Categories.PASSIVE)
@@ -116,8 +116,8 @@ public class UIAdapter : MonoBehaviour
         {
             UsableItemProvider.Categories currentCategory = StateDispatcher.usableItemProvider.ActiveCategory();
             this.itemIcon.gameObject.SetActive(true);
-            string displayS = StateDispatcher.usableItemProvider.GetActiveDisplayBoxName();
-            this.itemIcon.SetSprite(displayS);
+            string displayBoxName = StateDispatcher.usableItemProvider.GetActiveDisplayBoxName();
+            this.itemIcon.SetSprite(displayBoxName);
             if (virtualController != null)
             {
                 if (currentCategory != UsableItemProvider.Categories.PASSIVE)
@@ -147,10 +147,8 @@ public class UIAdapter : MonoBehaviour
             //UI update things
             float maxLife = 1.0f;  
             float life = 1.0f;
-            float percent = 1.0f;
             life = StateDispatcher.playerUpgradeProvider.attributeProvider.hp;
             maxLife = StateDispatcher.playerUpgradeProvider.attributeProvider.GetMaxValue("hp");
-            percent = (life / maxLife);
 
             // Shows one chunk per point of max hp, filled up to current hp; e.g. hp 2 of max 4
             // shows 4 chunks with 2 filled.
@@ -195,9 +193,9 @@ public class UIAdapter : MonoBehaviour
             float activeGems = StateDispatcher.playerUpgradeProvider.attributeProvider.GetRuntimeValue("activeGems");
             // Fill fraction clamped to 0 to 1, e.g. 3 gems toward 4 needed scales the bar to 0.75
             // in Y.
-            float gemCount = Mathf.Clamp(activeGems / StateDispatcher.playerUpgradeProvider.attributeProvider.ExpForNextLevel(), 0, 1);
+            float gemFill = Mathf.Clamp(activeGems / StateDispatcher.playerUpgradeProvider.attributeProvider.ExpForNextLevel(), 0, 1);
             
-            this.gemCountSprite.transform.localScale = new Vector3(1, gemCount, 1);
+            this.gemCountSprite.transform.localScale = new Vector3(1, gemFill, 1);
             
 
         }
