@@ -178,67 +178,67 @@ public class PowerUpProvider
     /// </summary>
     public int GetIdOf(string name)
     {
-        var i = 0;
+        var id = 0;
 
         switch (name)
         {
             case HAIR_GEL:
-                i = 0;
+                id = 0;
                 break;
             case IRON_FIST:
-                i = 1;
+                id = 1;
                 break;
             case STOMP_BOOTS:
-                i = 2;
+                id = 2;
                 break;
             case SPEED_CHARM:
-                i = 3;
+                id = 3;
                 break;
             case PLUMBER_CAPE:
-                i = 4;
+                id = 4;
                 break;
             case PIGEON_DOWN:
-                i = 5;
+                id = 5;
                 break;
             case THIRD_JUMP:
-                i = 6;
+                id = 6;
                 break;
             case SPIRIT_PUNCH:
-                i = 7;
+                id = 7;
                 break;
             case CASH_CHARM:
-                i = 8;
+                id = 8;
                 break;
             case MEDKIT:
-                i = 9;
+                id = 9;
                 break;
             case BESPOKE_SUIT:
-                i = 10;
+                id = 10;
                 break;
             case FREEZE_BADGE:
-                i = 11;
+                id = 11;
                 break;
             case BESERK_TOUCH:
-                i = 12;
+                id = 12;
                 break;
             case GREED:
-                i = 13;
+                id = 13;
                 break;
             case GLIDE_PUNCH:
-                i = 14;
+                id = 14;
                 break;
             case ARMOR:
-                i = 15;
+                id = 15;
                 break;
             case SWAP_PUNCH:
-                i = 16;
+                id = 16;
                 break;
             default:
                 break;
         }
 
 
-        return i;
+        return id;
     }
 
     public void DebugItemTester()
@@ -299,10 +299,9 @@ public class PowerUpProvider
         SolvePowerUp(powername);
     }
 
-    public void GetPowerUp(PowerUpRequestItem pwri)
+    public void GetPowerUp(PowerUpRequestItem request)
     {
-        string powername = pwri.name;
-        SolvePowerUp(powername);
+        SolvePowerUp(request.name);
     }
 
     /// <summary>

@@ -183,23 +183,23 @@ public class UsableItemProvider
         }
 
         // Each regular drop is removed from the pool; an empty pool makes the index lookup throw.
-        int d = UnityEngine.Random.Range(0,allotedItemDrops.Count);
+        int index = UnityEngine.Random.Range(0,allotedItemDrops.Count);
        
-        string item = allotedItemDrops[d];
-        allotedItemDrops.RemoveAt(d);
+        string item = allotedItemDrops[index];
+        allotedItemDrops.RemoveAt(index);
         return item;
     }
 
     public string DropRandomItem()
     {
-        List<string> _temp = new List<string>();
+        List<string> _itemNames = new List<string>();
         foreach (var item in usableItems)
         {
-            _temp.Add(item.Key);
+            _itemNames.Add(item.Key);
 
         }
 
-        return _temp[ UnityEngine.Random.Range(0, _temp.Count)];
+        return _itemNames[ UnityEngine.Random.Range(0, _itemNames.Count)];
     }
 
     public string GetRandomActionItem()
@@ -253,14 +253,14 @@ public class UsableItemProvider
     {
         //duplicate action items and passive items.
         string[] _actionPassive = new string[amount];
-        List<string> _aItem = new List<string>(passiveItems.ToArray()); 
-        _aItem.AddRange(actionItems.ToArray());
+        List<string> _itemPool = new List<string>(passiveItems.ToArray()); 
+        _itemPool.AddRange(actionItems.ToArray());
                 
         for (int i = 0; i < amount; i++)
         {
-            int index = UnityEngine.Random.Range(0, _aItem.Count);
-            _actionPassive[i] = _aItem[index];
-            _aItem.RemoveAt(index);
+            int index = UnityEngine.Random.Range(0, _itemPool.Count);
+            _actionPassive[i] = _itemPool[index];
+            _itemPool.RemoveAt(index);
         }
 
         return _actionPassive;
@@ -375,8 +375,7 @@ public class UsableItemProvider
                     // At full hp the potion is kept and nothing happens.
                     if(!StateDispatcher.playerUpgradeProvider.attributeProvider.AtMax("hp"))
                     {
-                        float _plus1 = 1;
-                        StateDispatcher.playerUpgradeProvider.attributeProvider.IncreaseRValue("hp",_plus1);
+                        StateDispatcher.playerUpgradeProvider.attributeProvider.IncreaseRValue("hp",1);
                         ItemUsed();
                         _player.ToUseItemState("UseItem");
                     }
@@ -395,7 +394,7 @@ public class UsableItemProvider
                     break;
                 case SWORD_SWIPE:
                     SwordSwing _swing = Resources.Load<SwordSwing>("Projectiles/Player/SwordSwipe");
-                    SwordSwing _sworSwipe = GameObject.Instantiate<SwordSwing>(_swing,_player.spiritPunchLaunchSpot.position,Quaternion.identity);
+                    GameObject.Instantiate<SwordSwing>(_swing,_player.spiritPunchLaunchSpot.position,Quaternion.identity);
                     _player.ToUseItemState("UseItem");
                     ItemUsed();
                     break;
@@ -423,9 +422,9 @@ public class UsableItemProvider
         if(onItemChanges != null) onItemChanges();
     }
 
-    public void ItemUsed(int specify)
+    public void ItemUsed(int slot)
     {
-        items[specify].itemName = string.Empty;
+        items[slot].itemName = string.Empty;
         if(onItemChanges != null) onItemChanges();
     }
 

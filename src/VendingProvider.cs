@@ -100,15 +100,15 @@ public class VendingProvider
                 }
                 break;
             default:
-                string[] anp = new string[3];
-                string[] temp = StateDispatcher.usableItemProvider.GetMulitpleRandomActionPassiveItems(2);
-                anp[0] = temp[0];
-                anp[1] = temp[1];
-                anp[2] = StateDispatcher.usableItemProvider.GetRandomPassiveItem();
-                for (int i = 0; i < anp.Length; i++)
+                string[] actionNPassive = new string[3];
+                string[] actionPassivePicks = StateDispatcher.usableItemProvider.GetMulitpleRandomActionPassiveItems(2);
+                actionNPassive[0] = actionPassivePicks[0];
+                actionNPassive[1] = actionPassivePicks[1];
+                actionNPassive[2] = StateDispatcher.usableItemProvider.GetRandomPassiveItem();
+                for (int i = 0; i < actionNPassive.Length; i++)
                 {
-                    VendRequestItem vri = new VendRequestItem(StateDispatcher.usableItemProvider.usableItems[anp[i]].displayBoxName);
-                    vri.name = anp[i];
+                    VendRequestItem vri = new VendRequestItem(StateDispatcher.usableItemProvider.usableItems[actionNPassive[i]].displayBoxName);
+                    vri.name = actionNPassive[i];
                     vri.description = StateDispatcher.usableItemProvider.usableItems[vri.name].description;
                     vri.cost = StateDispatcher.usableItemProvider.usableItems[vri.name].price;
                     vri.purchaseCallback = PurchaseProcessor;
