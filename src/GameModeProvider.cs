@@ -54,8 +54,7 @@ public class GameModeProvider {
                 Debug.Log( stagesLayoutData.stageLayout[ currentStage ] );
                 StateDispatcher.resultsProvider.AddStageBonus( stagesLayoutData.stageLayout[ currentStage ] );
                 MoveToNextStage();
-                string midHallScene = "MidHall";
-                nextArea = midHallScene;
+                nextArea = "MidHall";
             }
         }
         else if( currentScene.Contains( "AreaAnnouncer" ) ) {
@@ -78,8 +77,8 @@ public class GameModeProvider {
             nextArea = "Mobile_AreaAnnouncer";
         }
         else if( currentScene.Contains( "Hall" ) ) {
-            // 2e00f is 2, so two or more gems route the player to the power-up scene.
-            if( StateDispatcher.playerUpgradeProvider.attributeProvider.Gems >= 2e00f ) {
+            // Two or more gems route the player to the power-up scene.
+            if( StateDispatcher.playerUpgradeProvider.attributeProvider.Gems >= 2f ) {
                 StateDispatcher.audioManager.PauseMusic();
                 nextArea = "Mobile_PowerUpScene";
             }
