@@ -16,7 +16,7 @@ public class ResultsUI : MonoBehaviour
 
     public void Start()
     {
-        // Called first, presumably so SKILL_TOTAL is filled in before it is read below.
+        // Called first, so SKILL_TOTAL is filled in before it is read below.
         StateDispatcher.resultsProvider.GetSkillTotal();
         float state = Mathf.Ceil(StateDispatcher.resultsProvider.scoreCategories["statebonus"]);
         float regular = Mathf.Ceil(StateDispatcher.resultsProvider.scoreCategories["regularbonus"]);
