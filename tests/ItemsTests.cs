@@ -87,7 +87,7 @@ public class ItemsTests
         Assert.False(shop.gameObject.activeSelf);
         Assert.False(StateDispatcher.gameLoop.blockUpdate);
 
-        // The slip: the sold slot cannot be bought again; Back closes the shop.
+        // The sold slot cannot be bought again; Back closes the shop.
         Host.Run(10);
         Tap(KeyCode.X, 3, 20);
         Assert.True(shop.gameObject.activeSelf);
@@ -335,7 +335,7 @@ public class ItemsTests
         Assert.Equal(4f, Attrs.hp);
     }
 
-    // The three jobs in the area scene (FullAreaGenerator, seed 3: the player drops in right of a crate and the merchant).
+    // Crate loot, a held item and the merchant in the area scene (FullAreaGenerator, seed 3: the player drops in right of a crate and the merchant).
     static void BootArea()
     {
         Host.Boot("FullAreaGenerator", 3);

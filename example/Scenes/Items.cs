@@ -1,4 +1,4 @@
-// Loot, items and the vending machine: the merchant prefab of every area and the room Room_Items that runs these jobs.
+// Loot, items and the vending machine: the merchant prefab of every area and the room Room_Items that holds them.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,7 +14,7 @@ namespace Example.Scenes
         public static readonly string[] Areas = { "NegaJail", "Aviary", "Hell", "UltraLight" };
         public const int Crate = 5, Cash = 7, Merchant = 9, GiantPunch = 13, ExtraLife = 16, Dummy1 = 20, FastMove = 28, Dummy2 = 33;
 
-        /// <summary>Tile column c's centre, one row above the floor.</summary>
+        /// <summary>The centre of tile column `column`, one row above the floor.</summary>
         public static Vector3 At(int column) => new Vector3(column * 16 + 8, 24f);
 
         public static void Register()
