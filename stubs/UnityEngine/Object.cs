@@ -121,9 +121,9 @@ namespace UnityEngine
             }
             foreach (Transform child in from.children)
             {
-                Transform k = CloneTree(child.gameObject, map, made).transform;
-                k.parentT = t;
-                t.children.Add(k);
+                Transform childCopy = CloneTree(child.gameObject, map, made).transform;
+                childCopy.parentT = t;
+                t.children.Add(childCopy);
             }
             return go;
         }
