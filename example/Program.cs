@@ -68,34 +68,34 @@ namespace Example
         /// <summary>Reads `&lt;frame&gt; press|release &lt;KeyCode&gt;`, `&lt;frame&gt; click [x y]`, `&lt;frame&gt; pad &lt;InputControlType&gt;`, `&lt;frame&gt; dump`; returns an error or null.</summary>
         static string ParseLine(string line, List<(int, Action)> events)
         {
-            string[] w = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0) return null;
-            if (!int.TryParse(w[0], out int frame) || frame < 0) return "the line must start with a frame number";
+            string[] words = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return null;
+            if (!int.TryParse(words[0], out int frame) || frame < 0) return "the line must start with a frame number";
             frame = Math.Max(frame, 1);
-            string cmd = w.Length > 1 ? w[1].ToLowerInvariant() : "";
-            int args = cmd == "press" || cmd == "release" || cmd == "pad" ? 1 : cmd == "click" && w.Length == 4 ? 2 : 0;
+            string cmd = words.Length > 1 ? words[1].ToLowerInvariant() : "";
+            int args = cmd == "press" || cmd == "release" || cmd == "pad" ? 1 : cmd == "click" && words.Length == 4 ? 2 : 0;
             if (cmd != "dump" && cmd != "click" && args == 0) return "unknown command (use press, release, click, pad or dump)";
-            if (w.Length != 2 + args) return cmd + (args == 1 ? " takes one name" : cmd == "click" ? " takes nothing or a point x y" : " takes nothing more");
+            if (words.Length != 2 + args) return cmd + (args == 1 ? " takes one name" : cmd == "click" ? " takes nothing or a point x y" : " takes nothing more");
             if (cmd == "dump") events.Add((frame, () => Console.Write(Host.Dump())));
             else if (cmd == "click")
             {
                 Vector2? at = null;
                 if (args == 2)
                 {
-                    if (!float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                        || !float.TryParse(w[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return "click takes a point x y in numbers";
+                    if (!float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                        || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return "click takes a point x y in numbers";
                     at = new Vector2(x, y);
                 }
                 events.Add((frame, () => Host.Click(at)));
             }
             else if (cmd == "pad")
             {
-                if (!TryName(w[2], out InControl.InputControlType c)) return "unknown InputControlType '" + w[2] + "'";
+                if (!TryName(words[2], out InControl.InputControlType c)) return "unknown InputControlType '" + words[2] + "'";
                 events.Add((frame, () => Host.Pad(c)));
             }
             else
             {
-                if (!TryName(w[2], out KeyCode k)) return "unknown KeyCode '" + w[2] + "'";
+                if (!TryName(words[2], out KeyCode k)) return "unknown KeyCode '" + words[2] + "'";
                 events.Add((frame, cmd == "press" ? () => Host.Press(k) : () => Host.Release(k)));
             }
             return null;
