@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 7: assets and saved data - Resources, TextAsset, ScriptableObject, PlayerPrefs).
+// Stands in for the Unity engine (assets and saved data - Resources, TextAsset, ScriptableObject, PlayerPrefs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

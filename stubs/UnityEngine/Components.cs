@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 4: Component, Behaviour, MonoBehaviour and Transform).
+// Stands in for the Unity engine (Component, Behaviour, MonoBehaviour and Transform).
 using System.Collections;
 using System.Collections.Generic;
 

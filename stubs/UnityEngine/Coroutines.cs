@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 5: coroutines and the yield instructions).
+// Stands in for the Unity engine (coroutines and the yield instructions).
 using System;
 using System.Collections;
 using System.Collections.Generic;

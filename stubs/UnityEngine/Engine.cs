@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 1: the player loop). Not in Unity: the host drives it through this class.
+// Stands in for the Unity engine (the player loop). Not in Unity: the host drives it through this class.
 using System;
 using System.Collections.Generic;
 using System.IO;

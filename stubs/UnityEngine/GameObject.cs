@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 3: GameObject - components, tags, layers, activation, Find).
+// Stands in for the Unity engine (GameObject - components, tags, layers, activation, Find).
 using System;
 using System.Collections.Generic;
 

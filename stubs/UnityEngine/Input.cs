@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 6: Input and KeyCode). Not in Unity: the host presses keys with SetKey/SetMouseButton and points with SetPointer.
+// Stands in for the Unity engine (Input and KeyCode). Not in Unity: the host presses keys with SetKey/SetMouseButton and points with SetPointer.
 using System.Collections.Generic;
 
 namespace UnityEngine

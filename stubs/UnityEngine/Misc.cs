@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 8: Time, Debug, Application, Cursor, the inspector attributes and SceneManager).
+// Stands in for the Unity engine (Time, Debug, Application, Cursor, the inspector attributes and SceneManager).
 using System;
 using UnityEngine.SceneManagement;
 

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine (part 2: UnityEngine.Object - Unity's null, Instantiate's cloning, Destroy, Find).
+// Stands in for the Unity engine (UnityEngine.Object - Unity's null, Instantiate's cloning, Destroy, Find).
 using System;
 using System.Collections;
 using System.Collections.Generic;
