@@ -42,7 +42,7 @@ public class AttributeProvider
     public float Gems
     {
         set { SetIn(EXP_POINTS, value); }
-        get { return attributes[EXP_POINTS].runtTimeValue; }
+        get { return attributes[EXP_POINTS].runtimeValue; }
     }
 
 
@@ -58,13 +58,13 @@ public class AttributeProvider
             // negative amount still adds at least 1 to CASH because of the clamp.
             if(value > 0)
             {
-                attributes[TOTAL_CASH].runtTimeValue +=Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999));
-                attributes[CASH_LIFE].runtTimeValue += Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999));
+                attributes[TOTAL_CASH].runtimeValue +=Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999));
+                attributes[CASH_LIFE].runtimeValue += Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999));
                 // Past 15000 on the meter a life is granted and only the excess carries over. For
                 // example, 15070 leaves 70. A single large credit still grants just one life.
-                if (attributes[CASH_LIFE].runtTimeValue > 15000)
+                if (attributes[CASH_LIFE].runtimeValue > 15000)
                 {
-                    var remainder = attributes[CASH_LIFE].runtTimeValue - 15000;
+                    var remainder = attributes[CASH_LIFE].runtimeValue - 15000;
                     // LIVES is not clamped, so this can go above its table value of 9.
                     DoPlusPlus(LIVES);
                     SetIn(CASH_LIFE, remainder);
@@ -73,22 +73,22 @@ public class AttributeProvider
                 
             }
             
-            attributes[CASH].runtTimeValue += Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999 ));
+            attributes[CASH].runtimeValue += Mathf.Floor(Mathf.Clamp(value * attributes[CASH_MULTIPLIER].maxValue, 1f, 999999999 ));
         }
-        get { return attributes[CASH].runtTimeValue; }
+        get { return attributes[CASH].runtimeValue; }
     }
 
     public float SkillPoints
     {
         // Setting adds to the current value rather than replacing it. "SkillPoints = 5" therefore
         // adds 5.
-        set { attributes[SKILL_POINTS].runtTimeValue += value; }
-        get { return attributes[SKILL_POINTS].runtTimeValue; }
+        set { attributes[SKILL_POINTS].runtimeValue += value; }
+        get { return attributes[SKILL_POINTS].runtimeValue; }
     }
 
     public float hp
     {
-        get { return attributes[HP].runtTimeValue; }
+        get { return attributes[HP].runtimeValue; }
     }
 
     /// <summary>
@@ -129,17 +129,17 @@ public class AttributeProvider
         attributes[JUMP_CHARGES].currentProgression = 0;
         // Set after clampMax is false, so no clamp applies here. SoftReset restores the same
         // starting value of 2.
-        attributes[JUMP_CHARGES].runtTimeValue = 2;
+        attributes[JUMP_CHARGES].runtimeValue = 2;
         attributes[JUMP_CHARGES].clampMax = true;
         attributes.Add(ITEM_SLOTS       , new PlayerAttributeContainer(ITEM_SLOTS, "player Itemslots runtime", new float[] { 1 }));
         attributes[ITEM_SLOTS].currentProgression = 0;
-        attributes[ITEM_SLOTS].maximazeValue = true;
+        attributes[ITEM_SLOTS].maximizeValue = true;
         attributes[ITEM_SLOTS].clampMax = true;
         attributes.Add(SKILL_POINTS_MULTIPLIER, new PlayerAttributeContainer(SKILL_POINTS_MULTIPLIER, "increase points earned after clearing area", new float[] { .75f,1f,1.25f,1.6f }));
         attributes[SKILL_POINTS_MULTIPLIER].clampMax = true;
         attributes.Add(CASH_MULTIPLIER          , new PlayerAttributeContainer(CASH_MULTIPLIER, "increases cash reward in collectables", new float[] {100f}));
         attributes[CASH_MULTIPLIER].currentProgression = 0;
-        attributes[ITEM_SLOTS].maximazeValue = true;
+        attributes[ITEM_SLOTS].maximizeValue = true;
         attributes[CASH_MULTIPLIER].clampMax = true;
         attributes.Add(EXP_POINTS       , new PlayerAttributeContainer(EXP_POINTS,   "gems avaliable for spending", new float[] {2 }));
         attributes.Add(INVINCIBLE       , new PlayerAttributeContainer(INVINCIBLE,   "is player invincible", new float[] { 0,1 }));
@@ -149,7 +149,7 @@ public class AttributeProvider
         attributes.Add(CASH             , new PlayerAttributeContainer(CASH,         "cash avaliable for spending", new float[] { 100000000 }));
         attributes.Add(LIVES            , new PlayerAttributeContainer(LIVES,        "Lives left", new float[] { 9 }));
         // Runs on the fresh container, which has no callback yet, so no notification fires.
-        attributes[LIVES].runtTimeValue = 2;
+        attributes[LIVES].runtimeValue = 2;
         attributes.Add(TOTAL_CASH       , new PlayerAttributeContainer(TOTAL_CASH,   "total cash collected in run", new float[] {100000000}));
         attributes.Add(CASH_LIFE        , new PlayerAttributeContainer(CASH_LIFE,   "total cash collected in run", new float[] {100000000}));
         attributes.Add(SKILL_POINTS     , new PlayerAttributeContainer(SKILL_POINTS, "skill points avaliable for using", new float[] { 100000000 }));
@@ -163,18 +163,18 @@ public class AttributeProvider
     {
         attributes[HP].currentProgression = 1;
         // The level must be set first, because clamping and maxValue depend on currentProgression.
-        attributes[HP].runtTimeValue = attributes[HP].maxValue;
+        attributes[HP].runtimeValue = attributes[HP].maxValue;
         attributes[POWER].currentProgression = 0;
         attributes[SPEED].currentProgression = 0;
         attributes[STOMP_POWER].currentProgression = 0;
         attributes[SPIRIT_PUNCH].currentProgression = 0;
-        attributes[JUMP_CHARGES].runtTimeValue = 2;
+        attributes[JUMP_CHARGES].runtimeValue = 2;
         attributes[JUMP_CHARGES].currentProgression = 0;
-        attributes[CASH].runtTimeValue = 0;
-        attributes[LIVES].runtTimeValue = 2;
-        attributes[TOTAL_CASH].runtTimeValue = 0;
-        attributes[CASH_LIFE].runtTimeValue = 0;
-        attributes[EXP_POINTS].runtTimeValue = 0;
+        attributes[CASH].runtimeValue = 0;
+        attributes[LIVES].runtimeValue = 2;
+        attributes[TOTAL_CASH].runtimeValue = 0;
+        attributes[CASH_LIFE].runtimeValue = 0;
+        attributes[EXP_POINTS].runtimeValue = 0;
         attributes[SHOP_TIER_MULTIPLIER].currentProgression = 0;
     }
 
@@ -249,7 +249,7 @@ public class AttributeProvider
     public void CeilRuntime(string attributeKey)
     {
 
-        attributes[attributeKey].runtTimeValue = Mathf.Ceil(attributes[attributeKey].runtTimeValue);
+        attributes[attributeKey].runtimeValue = Mathf.Ceil(attributes[attributeKey].runtimeValue);
     }
 
     public string GetDesc(string attributeKey)
@@ -265,23 +265,23 @@ public class AttributeProvider
 
     public void SetRMax(string attributeKey)
     {
-        attributes[attributeKey].runtTimeValue = attributes[attributeKey].maxValue;
+        attributes[attributeKey].runtimeValue = attributes[attributeKey].maxValue;
     }
 
     public void SetIn(string attributeKey, float value)
     {
 
-        attributes[attributeKey].runtTimeValue = value;
+        attributes[attributeKey].runtimeValue = value;
     }
 
     public void DoPlusPlus(string attributeKey)
     {
-        attributes[attributeKey].runtTimeValue++;
+        attributes[attributeKey].runtimeValue++;
     }
 
     public void DoMinusMinus(string attributeKey)
     {
-        attributes[attributeKey].runtTimeValue--;
+        attributes[attributeKey].runtimeValue--;
     }
 
 
@@ -292,13 +292,13 @@ public class AttributeProvider
     public void DecreaseRvalue(string attributeKey, float amount)
     {
 
-        attributes[attributeKey].runtTimeValue -= Mathf.Abs(amount);
+        attributes[attributeKey].runtimeValue -= Mathf.Abs(amount);
     }
 
     public void IncreaseRValue(string attributeKey, float amount)
     {
 
-        attributes[attributeKey].runtTimeValue += Mathf.Abs(amount);
+        attributes[attributeKey].runtimeValue += Mathf.Abs(amount);
     }
 
     /// <summary>
@@ -307,7 +307,7 @@ public class AttributeProvider
     /// </summary>
     public void IncreaseRValueWithModifier(string attributeKey, string modifier, float amount)
     {
-        attributes[attributeKey].runtTimeValue += Mathf.Abs(amount) * attributes[attributeKey].maxValue;
+        attributes[attributeKey].runtimeValue += Mathf.Abs(amount) * attributes[attributeKey].maxValue;
     }
 
     public void LevelUp(string attributeKey)
@@ -328,7 +328,7 @@ public class AttributeProvider
 
     public float GetRuntimeValue(string attributeKey)
     {
-        return attributes[attributeKey].runtTimeValue;
+        return attributes[attributeKey].runtimeValue;
     }
 
     public int GetCurrentProgress(string attributeKey)

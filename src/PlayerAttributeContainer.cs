@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// One attribute with a level table. maxValue is the table entry for the current level, and
-/// runtTimeValue is the live value, clamped to 0..maxValue when clampMax is set.
+/// runtimeValue is the live value, clamped to 0..maxValue when clampMax is set.
 /// </summary>
 public class PlayerAttributeContainer
 {
@@ -17,7 +17,7 @@ public class PlayerAttributeContainer
 
     public Action<string> onSetPlayerStat;
     public bool clampMax;
-    public bool maximazeValue;
+    public bool maximizeValue;
 
     public PlayerAttributeContainer(string _name,string _description, float[] _progression)
     {
@@ -25,7 +25,7 @@ public class PlayerAttributeContainer
         name = _name;
         description = _description;
         progression = _progression;
-        runtTimeValue = 0;
+        runtimeValue = 0;
         customMax = 0f;
     }
 
@@ -44,7 +44,7 @@ public class PlayerAttributeContainer
         }
     }
 
-    public float runtTimeValue
+    public float runtimeValue
     {
         get
         {
@@ -72,15 +72,15 @@ public class PlayerAttributeContainer
 
 
     /// <summary>
-    /// With maximazeValue set, the live value jumps to the new level's max and fires the callback.
+    /// With maximizeValue set, the live value jumps to the new level's max and fires the callback.
     /// Otherwise it keeps its old value.
     /// </summary>
     public void LevelUp()
     {
         currentProgression++;
-        if(maximazeValue)
+        if(maximizeValue)
         {
-            runtTimeValue = maxValue;
+            runtimeValue = maxValue;
         }
     }
 
@@ -92,7 +92,7 @@ public class PlayerAttributeContainer
     public void Reset()
     {
         currentProgression = 0;
-        runtTimeValue = 0;
+        runtimeValue = 0;
     }
 
     /// <summary>
@@ -100,12 +100,12 @@ public class PlayerAttributeContainer
     /// </summary>
     public bool AtMax()
     {
-        return runtTimeValue == maxValue;
+        return runtimeValue == maxValue;
     }
 
     public void MaxOut()
     {
-        runtTimeValue = maxValue;
+        runtimeValue = maxValue;
     }
 
 }
