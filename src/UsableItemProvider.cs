@@ -504,14 +504,14 @@ public class UsableItemDefine
     public string description;
     public int price;
     public string displayBoxName;
-    public UsableItemDefine(string _name, int _price, string desc, UsableItemProvider.Categories _category, string dbn, float _duration = 0f)
+    public UsableItemDefine(string _name, int _price, string desc, UsableItemProvider.Categories _category, string _displayBoxName, float _duration = 0f)
     {
         name = _name;
         category = _category;
         duration = _duration;
         description = desc;
         price = _price;
-        displayBoxName = dbn;
+        displayBoxName = _displayBoxName;
     }
 }
 public class ItemEffectBehavior:MonoBehaviour

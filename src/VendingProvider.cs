@@ -208,9 +208,9 @@ public class VendRequestItem
     public string displayBoxName;
     public Action<VendRequestItem> purchaseCallback;
 
-    public VendRequestItem(string dbn)
+    public VendRequestItem(string _displayBoxName)
     {
-        displayBoxName = dbn;
+        displayBoxName = _displayBoxName;
     }
 
     /// <summary>
