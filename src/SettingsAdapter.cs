@@ -2,8 +2,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Lives in the data scene, which the title screen loads once. IsBordered hides the touch
-/// controls.
+/// Lives in the data scene, which the title screen loads once. Without IsBordered the touch
+/// controls stay off (VirtualController.ToggleControls).
 /// </summary>
 public class SettingsAdapter : MonoBehaviour {
 	public bool IsBordered;
